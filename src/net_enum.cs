@@ -1,0 +1,65 @@
+namespace EBOX
+{
+    /// <summary>
+    /// No member has the value 0.
+    /// </summary>
+    public enum eFrameSource
+    {
+        COMSTANDARDFRAME = 1,  //串口标准帧
+        COMFREEFRAME = 2,           //串口自由帧
+        NETSTANDARDFRAME = 3,       //网络标准帧
+        NETFREEFRAME = 4,           //网络自由帧
+        LOCALFRAME = 5,
+    };
+
+    /// <summary>
+    /// 17 to 19 have no name. Free frame is 20, the same value as in eComProtocol.
+    /// </summary>
+    public enum eNetProtocol
+    {
+        MODBUSTCP = 0,          //MODBUS TCP协议
+        OMRONFINS = 1,           //欧姆龙TCP协议
+        S7200 = 2,              //SIMENS S7-200
+        S7300 = 3,              //SIMENS S7-300
+        S7400 = 4,              //SIMENS S7-400
+        S71200 = 5,              //SIMENS S7-1200
+        S71500 = 6,              //SIMENS S7-1500
+        MC2E71OF30 = 7,//三菱2E1
+        MC2FXOF30 = 8,//三菱FX 2E0
+        NetSXMewtocol = 9,//松下
+        MC2E71OF30BINARY =10,//三菱2e1 binary
+        NETFATEK = 11,//富士
+        MC2FXOF30BINARY = 12,//三菱FX2E0 binary
+        OMRONFINSUDP = 13, //欧姆龙UDP
+
+        //tcp自由协议
+        FANUC =14,      //FANUC发那科
+        XMZNUMCTR =15,//数控
+        OPCUA = 16,
+
+        NETFREE = 20,            //自由帧
+
+
+    }
+    /// <summary>
+    /// 13 to 19 have no name. Free frame is 20, the same value as in eNetProtocol.
+    /// </summary>
+    public enum eComProtocol
+    {
+        JSJOF30 = 0,               //计算机链接协议OF-30协议
+        JSJLINKOF30 = 1,          //计算机之间连接
+        XMZPPI = 2,               //西门子PPI协议
+        MODBUSRTU = 3,          //MODBUS RTU协议
+        OMRONHostlink = 4,        //欧姆龙Hostlink
+        SXMewtocol = 5,          //松下Mewtocol协议
+        MC24OF30 = 6,//三菱1e4 MC协议0F30
+        FATEK = 7,               //富士协议
+        MEMODBUS = 8,          //MODBUS ASCII协议
+        COMPOWAYF = 9,           //欧姆龙ECON/COMPWAY-F
+        XMZPPIS200 = 10,      //西门子PPI协议205
+        XMZMPI = 11,      //西门子MPI
+
+        ES660 = 12, //华为
+        COMFREE = 20,            //自由帧
+    }
+}
