@@ -5,6 +5,9 @@ namespace EBOX
     /// </summary>
     public class COMItem
     {
+        public const int COM_MODE_MASTER = 0;
+        public const int COM_MODE_SLAVE = 1;
+        public const int COM_MODE_LISTEN = 2;
         /// <summary>
         /// Every serial setting is a plain int. This class checks no ranges and sets no defaults.
         /// </summary>

@@ -1,4 +1,3 @@
-using EBOXJSON;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -2,9 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Collections.ObjectModel;
-using ZENNETRA.EB.Forms.FormatDriver;
-using ZENNETRA.EBSDK;
-using MathLib;
 
 namespace EBOX
 {

@@ -1,6 +1,4 @@
 using EBOX.Model;
-using EBOX.View;
-using Microsoft.VisualBasic;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

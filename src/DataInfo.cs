@@ -6,6 +6,12 @@ namespace EBOX
     /// </summary>
     public class DataInfo
     {
+        public const int STA_IN = 1;            //写帧
+        public const int DI_EVENT = 1;
+        public const int LIST_SLAVE = 2;
+        public const int FLAG_SEND_ATTR = 0;    //AddAttrList：发送属性
+        public const int FLAG_RECV_ATTR = 1;    //AddAttrList：接收属性
+        public const int FLAG_TYPE_SELECT = 1;
         /// <summary>
         /// 帧类型
         /// </summary>

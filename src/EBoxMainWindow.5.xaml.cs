@@ -96,11 +96,6 @@ namespace EBOX
         /// collection with it.
         /// </summary>
         public static int m_nCurItem = -1;
-        /// <summary>
-        /// This window is built when the class is first touched, so that first use must happen on
-        /// an STA thread, as WPF windows require.
-        /// </summary>
-        public static System.Windows.Window mainWin = new System.Windows.Window();
 
         /// <summary>
         /// Of these flags, only PAIBOX128BIT starts at 1.

@@ -1,4 +1,3 @@
-using NetMaster;
 using System;
 
 namespace EBOX

@@ -1144,19 +1144,19 @@ namespace EBOX
             SendBuff += "02";
             SendBuff += "06";
             // The fill size depends on the model flags, checked in this order so an earlier flag
-            // wins. RALRAVO70BIT gives 311 x 4 = 1244 bytes. RALRAVO102BIT gives 306 x 4 + 2 =
-            // 1226 with RALRAVO66BIT, or 297 x 4 + 2 = 1190 without it. RALRAVO100BIT gives 307
+            // wins. PAIBOX70BIT gives 311 x 4 = 1244 bytes. PAIBOX102BIT gives 306 x 4 + 2 =
+            // 1226 with PAIBOX66BIT, or 297 x 4 + 2 = 1190 without it. PAIBOX100BIT gives 307
             // x 4 + 2 = 1230. Otherwise the fill is 243 x 4 + 2 = 974.
-            if (EBoxMainWindow.RALRAVO70BIT == 1)
+            if (EBoxMainWindow.PAIBOX70BIT == 1)
             {
                 for (i = 0; i < 311; i++)
                 {
                     DataBuff += "FFFFFFFF";
                 }
             }
-            else if (EBoxMainWindow.RALRAVO102BIT == 1)
+            else if (EBoxMainWindow.PAIBOX102BIT == 1)
             {
-                if (EBoxMainWindow.RALRAVO66BIT == 1)
+                if (EBoxMainWindow.PAIBOX66BIT == 1)
                 {
                     for (i = 0; i < 306; i++)
                     {
@@ -1173,7 +1173,7 @@ namespace EBOX
                     DataBuff += "FFFF";
                 }
             }
-            else if (EBoxMainWindow.RALRAVO100BIT == 1)
+            else if (EBoxMainWindow.PAIBOX100BIT == 1)
             {
                 for (i = 0; i < 306 + 1; i++)
                 {
@@ -1261,11 +1261,11 @@ namespace EBOX
             byte[] RuleTemp = new byte[0];
             // Field widths in bytes, default 48: realm nLength2, identity nLength5, password
             // nLength, client ID nLength4, topics nLength3. Later checks override earlier ones;
-            // for example, with both RALRAVO100BIT and RALRAVO128BIT set, the password field is
+            // for example, with both PAIBOX100BIT and PAIBOX128BIT set, the password field is
             // 128. With no flag set the payload is 48 x 5 + 250 + 4 + 10 x 48 = 974 bytes. With
-            // only RALRAVO100BIT set it is 48 + 100 + 100 + 200 + 48 + 250 + 4 + 480 = 1230.
+            // only PAIBOX100BIT set it is 48 + 100 + 100 + 200 + 48 + 250 + 4 + 480 = 1230.
             // These are the same sizes GetClearMQTTData fills for those cases.
-            if (EBoxMainWindow.RALRAVO70BIT == 1)
+            if (EBoxMainWindow.PAIBOX70BIT == 1)
             {
                 nLength2 = 66;
                 nLength4 = 66;
@@ -1281,16 +1281,16 @@ namespace EBOX
                 nLength5 = 48;
                 nLength = 48;
             }
-            if (EBoxMainWindow.RALRAVO90BIT == 1)
+            if (EBoxMainWindow.PAIBOX90BIT == 1)
             {
                 nLength4 = 90;
             }
-            if (EBoxMainWindow.RALRAVO66BIT == 1)
+            if (EBoxMainWindow.PAIBOX66BIT == 1)
             {
                 nLength5 = 66;
                 nLength = 66;
             }
-            if (EBoxMainWindow.RALRAVO100BIT == 1)
+            if (EBoxMainWindow.PAIBOX100BIT == 1)
             {
                 nLength3 = 48;
                 nLength2 = 48;
@@ -1298,7 +1298,7 @@ namespace EBOX
                 nLength = 100;
                 nLength4 = 200;
             }
-            if (EBoxMainWindow.RALRAVO128BIT == 1)
+            if (EBoxMainWindow.PAIBOX128BIT == 1)
             {
                 nLength3 = 256;
                 nLength = 128;

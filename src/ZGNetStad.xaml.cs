@@ -4,7 +4,6 @@ using System.Windows.Interop;
 
 
 using Newtonsoft.Json;
-using MyLog;
 
 
 namespace EBOX

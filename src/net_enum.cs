@@ -62,4 +62,106 @@ namespace EBOX
         ES660 = 12, //华为
         COMFREE = 20,            //自由帧
     }
+
+    //帧列表类型，与GetDataItem的编号相同
+    public enum ELISTTYPE
+    {
+        ELST_MAIN_COM1 = 1,
+        ELST_MAIN_COM2 = 2,
+        ELST_MAIN_NET1 = 3,
+        ELST_MAIN_NET2 = 4,
+    }
+
+    //端口工作模式：主，从，监听
+    public enum EMODE
+    {
+        EM_NORMAL = 0,
+        EM_FORWORD = 1,
+        EM_LISTEN = 2,
+    }
+
+    //帧状态：读，写
+    public enum EFRAMESTATUS
+    {
+        EFS_NO = 0,
+        EFS_OK = 1,
+    }
+
+    public enum ELISTENMODE
+    {
+        ELSM_PASSIVE = 1,
+        ELSM_INITIATIVE = 2,
+    }
+
+    //DataInfo.nFrameType：常量，数据，校验
+    public enum EFRAMETYPE
+    {
+        EFT_NORMAL = 0,
+        EFT_ARRAY = 1,
+        EFT_FUNC = 2,
+    }
+
+    public enum EDATAFLOW
+    {
+        EDF_SEND = 0,
+        EDF_RECEIVE = 1,
+    }
+
+    //自由帧的数据类型
+    public enum EFRAMEDATATYPE
+    {
+        EFT_FREE = 0,
+    }
+
+    public enum EHANDPROTOCOLFLAG
+    {
+        EHP_FALSE = 0,
+        EHP_TRUE = 1,
+    }
+
+    public enum EFRAMESTEPDEF
+    {
+        EFSD_NONE = 0,
+    }
+
+    //帧规则错误，存于nErrorFlag，报表中大于等于1为错误帧
+    public enum EFRAMERLEUSERR
+    {
+        EREE_SENDATTRNONMAX = 1,
+        EREE_SENDATTRLESS = 2,
+        EREE_ECCATTRNUMERR = 3,
+        EREE_RCVATTRNONMAX = 4,
+        EREE_RCVATTRLESS = 5,
+        EREE_RCVECCATTRNUMERR = 6,
+        EREE_SENDATTRNUMERR = 7,
+    }
+
+    //主界面帧列表，与eFrameSource相同
+    public enum MainTabIndex
+    {
+        COM = 1,
+        FCOM = 2,
+        NET = 3,
+        FNET = 4,
+        LOCA = 5,
+    }
+
+    //DataSetWin的页，与DataInfo.nFrameType相同
+    public enum FRAMESET
+    {
+        CONSTSET = 0,
+        DATASET = 1,
+        CRCSET = 2,
+    }
+
+    //JSON数据类型
+    public enum eIOnType
+    {
+        eINT16 = 1,
+        eINT32 = 2,
+        eFLOAT = 3,
+        eSTRING = 4,
+        eBOOL = 5,
+        eINT64 = 6,
+    }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace ELNOREN
+namespace EBOX
 {
     public partial class ComStandardPro : Window
     {
@@ -41,7 +41,7 @@ namespace ELNOREN
                 // nCOMType is a combo index used directly as an index into m_AllCOMItem, so the
                 // two orders must match. With no selection the index is -1, which throws and is
                 // reported by the catch.
-                m_ComItem = ElnoRenMainWindow.m_AllCOMItem[m_nCurDataItem.nCOMType];
+                m_ComItem = EBoxMainWindow.m_AllCOMItem[m_nCurDataItem.nCOMType];
                 // These two pairings use one layout: txtSourcePos is the target offset in the
                 // protocol's own format and txtDataPos is a plain decimal source offset. Every
                 // other pairing, including nMode 2, goes to the else branch. There txtDataPos

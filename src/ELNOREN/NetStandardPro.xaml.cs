@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace ELNOREN
+namespace EBOX
 {
     /// <summary>
     /// NetStandardPro.xaml 的交互逻辑
