@@ -31,8 +31,7 @@ namespace EBOX
 		/// Fills the static lookup tables, resets the form flags, lays out the default local
 		/// address map and gives the MQTT and HTTP settings fresh lists. The tables are written by
 		/// index, so each array initializer must keep at least as many slots as are assigned here.
-		/// Both protocol tables have 21 slots, indices 0 to 20, and slots never assigned stay empty
-		/// strings.
+		/// Both protocol tables have 21 slots, indices 0 to 20, and slots never assigned stay null.
 		/// </summary>
 		public EBoxMainWindow()
 		{
