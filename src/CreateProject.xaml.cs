@@ -61,6 +61,7 @@ namespace EBOX
                 if (txtFileName.Text.Length == 0)
                 {
                     MessageBox.Show("未填写文件名称！");
+                    return;
                 }
 
                 m_sFile = txtFileName.Text + ".bin";

@@ -69,7 +69,7 @@ namespace EBOX
                     }
                     break;
                 }
-                if (i >= iter.lAckAttr.Count)
+                if (i >= lstData.Count)
                 {
                     nIndex++;
                 }

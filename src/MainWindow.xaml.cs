@@ -956,14 +956,14 @@ namespace EBOX
                     nStep++;
                     // The index split assumes the combined list holds m_ComFrameData followed by
                     // m_FreeComFrameData.
-                    if (i >= m_ComFrameData.Count)
+                    if (j >= m_ComFrameData.Count)
                     {
-                        iter = m_FreeComFrameData[i - m_ComFrameData.Count];
+                        iter = m_FreeComFrameData[j - m_ComFrameData.Count];
                         iter.nCurStep = nStep;
                     }
                     else
                     {
-                        iter = m_ComFrameData[i];
+                        iter = m_ComFrameData[j];
                         iter.nCurStep = nStep;
                     }
                 }
@@ -996,14 +996,14 @@ namespace EBOX
                 {
                     nStep++;
                     // The index split assumes m_NetFrameData followed by m_FreeNetFrameData.
-                    if (i >= m_NetFrameData.Count)
+                    if (j >= m_NetFrameData.Count)
                     {
-                        iter = m_FreeNetFrameData[i - m_NetFrameData.Count];
+                        iter = m_FreeNetFrameData[j - m_NetFrameData.Count];
                         iter.nCurStep = nStep;
                     }
                     else
                     {
-                        iter = m_NetFrameData[i];
+                        iter = m_NetFrameData[j];
                         iter.nCurStep = nStep;
                     }
                 }

@@ -600,7 +600,7 @@ namespace EBOX
                         k++;
                         i++;
                     }
-                    m_nCurDataItem.nFrameFlags = (m_nCurDataItem.nHandFlags & 0xFF00) + 1;
+                    m_nCurDataItem.nFrameFlags = (m_nCurDataItem.nFrameFlags & 0xFF00) + 1;
                     n--;
                     // frameItem is now the last frame of the chain. Extra polling frames are made
                     // only for user data.

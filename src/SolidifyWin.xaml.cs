@@ -2258,7 +2258,7 @@ namespace EBOX
                     DataBuff += (((DataItem.nDataFormat + 1) >> 8) & 0xFF).ToString("X2");
                     //特殊功能
                     if ((DataItem.nProtocol == 0) && (DataItem.nStatus == 1) && (DataItem.nDataType == 1)
-                     && (DataItem.nNumber == 1) && (DataItem.nDesType == 0) && (m_ComItem.nMode == 0))
+                     && (DataItem.nNumber == 1) && (DataItem.nDesType == 0) && (m_NetItem.nMode == 0))
                     {
 
                         DataBuff += "0002";
@@ -2266,7 +2266,7 @@ namespace EBOX
 
                     }
                     else if (((DataItem.nProtocol == 10) || (DataItem.nProtocol == 12)) && (DataItem.nStatus == 1) && (DataItem.nDataType == 1)
-                     && (DataItem.nNumber == 1) && (DataItem.nDesType <= 1) && (m_ComItem.nMode == 0))
+                     && (DataItem.nNumber == 1) && (DataItem.nDesType <= 1) && (m_NetItem.nMode == 0))
                     {
                         DataBuff += "0003";
                         DataBuff += "0000";

@@ -382,6 +382,7 @@ namespace EBOX
 
                     name = jsonItemLeft.sName.ToCharArray(0, jsonItemLeft.sName.Length);
                     name1 = jsonItemRight.sName.ToCharArray(0, jsonItemRight.sName.Length);
+                    len = Math.Min(name.Length, name1.Length);
 
                     for (i = 0; i < len; ++i)
                     {

@@ -881,7 +881,7 @@ namespace EBOX
 
                 JSON_COMFIG jsonCfg = m_pubCfg[m_nCurJsonItem];
 
-                jsonCfg.jsonData = sAddOff + m_JsonCfg.jsonData;            //可发送的数据格式，不可解析
+                jsonCfg.jsonData = sAddOff + m_JsonCfg.jsonModData;            //可发送的数据格式，不可解析
                 jsonCfg.jsonDataSrc = m_JsonCfg.jsonDataSrc;    //原始模板格式，可解析
                 jsonCfg.jsonModData = m_JsonCfg.jsonModData;    //修改后的数据格式，可解析
 
