@@ -941,13 +941,13 @@ namespace EBOX
                         }
                         else if (nCurSize >= 2560)
                         {
-                            // Later pieces carry the fixed header "01660206" in front of their
+                            // Later pieces carry the fixed header "01660207" in front of their
                             // slice.
-                            sSubData = "01660206" + sData.Substring((2560 * i + 8), 2560);
+                            sSubData = "01660207" + sData.Substring((2560 * i + 8), 2560);
                         }
                         else
                         {
-                            sSubData = "01660206" + sData.Substring((2560 * i + 8), nCurSize);
+                            sSubData = "01660207" + sData.Substring((2560 * i + 8), nCurSize);
                         }
                         if (SendData(sSubData) == false)
                         {
@@ -989,11 +989,11 @@ namespace EBOX
                             }
                             else if (nCurSize >= 2560)
                             {
-                                sSubData = "01660206" + sData.Substring((2560 * j + 8), 2560);
+                                sSubData = "01660207" + sData.Substring((2560 * j + 8), 2560);
                             }
                             else
                             {
-                                sSubData = "01660206" + sData.Substring((2560 * j + 8), nCurSize);
+                                sSubData = "01660207" + sData.Substring((2560 * j + 8), nCurSize);
                             }
                             if (SendData(sSubData) == false)
                             {

@@ -275,14 +275,7 @@ namespace BoxStandIn
         /// <summary>One 06/07 piece. Pieces add up until the last two bytes are the CRC of the rest.</summary>
         private byte[] Piece(byte[] frame, int type)
         {
-            if (_pending != null && type == 6 && _pendingType == 7)
-            {
-                // HTTPNet gives every piece after the first the prefix 01 66 02 06 but waits for
-                // 01 66 02 07, so a 06 piece that continues an HTTP item is answered as HTTP.
-                Say("piece with header 01 66 02 06 continues an HTTP (07) item: answered with 01 66 02 07");
-                type = 7;
-            }
-            else if (_pending != null && type != _pendingType)
+            if (_pending != null && type != _pendingType)
             {
                 Say($"unfinished {Name(_pendingType)} data ({_pending.Count} bytes) dropped");
                 _pending = null;
