@@ -164,4 +164,41 @@ namespace EBOX
         eBOOL = 5,
         eINT64 = 6,
     }
+
+    //网口标准协议帧方向：读，写
+    public enum FrameFlag
+    {
+        FLAG_READ = 0,
+        FLAG_WRITE = 1,
+    }
+
+    //网口工作模式：主动(客户端)，被动(服务器)，监听
+    public enum NetMode
+    {
+        ClientMode = 0,
+        ServerMode = 1,
+        PassMode = 2,
+    }
+
+    //网口标准协议号，与m_sNetProtocol及协议下拉框序号相同
+    public enum PlcProtocal
+    {
+        NET_MODBUS = 0,         //MODBUS TCP
+        NET_OMRON = 1,          //欧姆龙Fins
+        NET_SIEMENS = 2,        //西门子S7-200
+        NET_SIEMENSXP = 3,      //西门子S7-300
+        NET_SIEMENSLX = 4,      //西门子S7-400
+        NET_UNGENIUS = 5,       //西门子S7-1200
+        NET_SIEMENSCN = 6,      //西门子S7-1500
+        NET_MITSUBISHIQ = 7,    //Q系列三菱MC ASCII
+        NET_MITSUBISHIFX = 8,   //FX3U三菱MC ASCII
+        NET_PANASONIC = 9,      //松下Mewtocol
+        NET_MITSUBISHIQ4E = 10, //Q系列三菱MC Binary
+        NET_MITSUBISHI = 11,    //永宏Fatek
+        NET_MITSUBISHIFX4E = 12,//FX3U三菱MC Binary
+        NET_OMRONCM = 13,       //欧姆龙FinsUDP
+        NET_TOSHIBA = 14,       //FANUC
+        NET_SIEMENSSW = 15,     //西门子数控
+        NET_REX = 16,           //OPCUA
+    }
 }
