@@ -668,9 +668,9 @@ namespace EBOX
             this.comboBoxCloud.Items.Add(new City { Name = "上云", Value = 1 });
             this.comboBoxCloud.Items.Add(new City { Name = "本地存储", Value = 2 });
 
-            //先定读写方向，再由协议选择填写各项默认值并刷新数据类型
-            this.comboxFrameType.SelectedIndex = m_nCurDataItem.nStatus;
-            this.comboxProtocol.SelectedIndex = m_nCurDataItem.nProtocol;
+            //先定读写方向，再由协议选择填写各项默认值并刷新数据类型。读写方向的处理会把nProtocol改为协议框未选时的-1，故两处直接选0
+            this.comboxFrameType.SelectedIndex = 0;
+            this.comboxProtocol.SelectedIndex = 0;
 
             m_DisPlayData.Clear();
             mainDataGrid.ItemsSource = m_DisPlayData;
