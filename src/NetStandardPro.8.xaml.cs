@@ -86,7 +86,7 @@ namespace EBOX
             0xC2, 0x02, 0x01, 0x02
         };
         //西门子第2次握手：S7建立通讯(Setup Communication)
-        private byte[] plcHead2 = new byte[]
+        private static readonly byte[] s7SetupHead = new byte[]
         {
             0x03, 0x00, 0x00, 0x19,  // TPKT，长度25
             0x02, 0xF0, 0x80,        // COTP数据
@@ -98,7 +98,7 @@ namespace EBOX
             0x01, 0xE0               // PDU长度480
         };
         //第2次握手应答：Ack_Data
-        private byte[] plcAckHead2 = new byte[]
+        private static readonly byte[] s7SetupAckHead = new byte[]
         {
             0x03, 0x00, 0x00, 0x1B,  // TPKT，长度27
             0x02, 0xF0, 0x80,
@@ -110,6 +110,8 @@ namespace EBOX
             0x00, 0x01, 0x00, 0x01,
             0x01, 0xE0
         };
+        private byte[] plcHead2 = (byte[])s7SetupHead.Clone();
+        private byte[] plcAckHead2 = (byte[])s7SetupAckHead.Clone();
         //S7-200SMART：源TSAP 0x1000，目标TSAP 0x0300
         private byte[] plcHead1_200smart = new byte[]
         {
@@ -131,29 +133,8 @@ namespace EBOX
             0xC1, 0x02, 0x10, 0x00,
             0xC2, 0x02, 0x03, 0x00
         };
-        private byte[] plcHead2_200smart = new byte[]
-        {
-            0x03, 0x00, 0x00, 0x19,
-            0x02, 0xF0, 0x80,
-            0x32, 0x01, 0x00, 0x00,
-            0x00, 0x00,
-            0x00, 0x08, 0x00, 0x00,
-            0xF0, 0x00,
-            0x00, 0x01, 0x00, 0x01,
-            0x01, 0xE0
-        };
-        private byte[] plcAckHead2_200smart = new byte[]
-        {
-            0x03, 0x00, 0x00, 0x1B,
-            0x02, 0xF0, 0x80,
-            0x32, 0x03, 0x00, 0x00,
-            0x00, 0x00,
-            0x00, 0x08, 0x00, 0x00,
-            0x00, 0x00,
-            0xF0, 0x00,
-            0x00, 0x01, 0x00, 0x01,
-            0x01, 0xE0
-        };
+        private byte[] plcHead2_200smart = (byte[])s7SetupHead.Clone();
+        private byte[] plcAckHead2_200smart = (byte[])s7SetupAckHead.Clone();
         //西门子数控：目标TSAP 0x0302(S7基本连接，机架0槽2)
         private byte[] plcHead1_NumCtr = new byte[]
         {
@@ -175,29 +156,8 @@ namespace EBOX
             0xC1, 0x02, 0x01, 0x00,
             0xC2, 0x02, 0x03, 0x02
         };
-        private byte[] plcHead2_NumCtr = new byte[]
-        {
-            0x03, 0x00, 0x00, 0x19,
-            0x02, 0xF0, 0x80,
-            0x32, 0x01, 0x00, 0x00,
-            0x00, 0x00,
-            0x00, 0x08, 0x00, 0x00,
-            0xF0, 0x00,
-            0x00, 0x01, 0x00, 0x01,
-            0x01, 0xE0
-        };
-        private byte[] plcAckHead2_NumCtr = new byte[]
-        {
-            0x03, 0x00, 0x00, 0x1B,
-            0x02, 0xF0, 0x80,
-            0x32, 0x03, 0x00, 0x00,
-            0x00, 0x00,
-            0x00, 0x08, 0x00, 0x00,
-            0x00, 0x00,
-            0xF0, 0x00,
-            0x00, 0x01, 0x00, 0x01,
-            0x01, 0xE0
-        };
+        private byte[] plcHead2_NumCtr = (byte[])s7SetupHead.Clone();
+        private byte[] plcAckHead2_NumCtr = (byte[])s7SetupAckHead.Clone();
         //S7读请求报文头(31字节)，数量、DB块、区域与地址由UpdateS7Protocol填写
         private byte[] sSendTop = new byte[]
         {
