@@ -360,9 +360,6 @@ namespace EBOX
             byte[] sIpPort;
             byte[] sFrameData = new byte[0];
             byte[] sReceiveFrameData = new byte[0];
-            string[] sString;
-            DataInfo attr = null;
-            DataInfo Rcvattr = null;
             m_SendAttrList.Clear();
             m_RcvAttrList.Clear();
             //端点地址 IP:端口
@@ -408,54 +405,8 @@ namespace EBOX
                     sReceiveFrameData = Encoding.ASCII.GetBytes("MSGF");
                     break;
             }
-            sString = new string[sFrameData.Length];
-            for (int i = 0; i < sString.Length && i < 8; i++)
-            {
-                sString[i] = (i < 4) ? "报文头" : "帧长度";
-            }
             item.nCopyFlags = 0;
-            item.sDataTop = "";
-            item.nDataTopLen = sFrameData.Length;
-            for (int i = 0; i < item.nDataTopLen; i++)
-            {
-                attr = new DataInfo();
-                attr.nFrameSource = m_nType;
-                attr.nFrameNum = item.nFrameNum;
-                attr.nFrameType = 0;
-                attr.nFunc = 0;
-                attr.nAttrNum = i;
-                attr.nCMPflag = 1;
-                attr.sDataValue = sFrameData[i].ToString("X2");
-                item.sDataTop = item.sDataTop + attr.sDataValue;
-                attr.sNote = sString[i];
-                m_SendAttrList.Add(attr);
-            }
-            item.sRcvDataTop = "";
-            item.nRcvDataTopLen = sReceiveFrameData.Length;
-            for (int j = 0; j < item.nRcvDataTopLen; j++)
-            {
-                Rcvattr = new DataInfo();
-                Rcvattr.nFrameSource = m_nType;
-                Rcvattr.nFrameNum = item.nFrameNum;
-                Rcvattr.nFunc = 1;
-                Rcvattr.nFrameType = 0;
-                Rcvattr.nAttrNum = j;
-                Rcvattr.nCMPflag = 1;
-                Rcvattr.sDataValue = sReceiveFrameData[j].ToString("X2");
-                item.sRcvDataTop = item.sRcvDataTop + Rcvattr.sDataValue;
-                Rcvattr.sNote = "报文头";
-                m_RcvAttrList.Add(Rcvattr);
-            }
-            item.nECCType = 0;
-            item.nECCStart = 0;
-            item.nRcvECCType = 0;
-            item.nRcvECCStart = 0;
-            item.nECCEnd = 0;
-            item.nRcvECCEnd = 0;
-            item.sDataEnd = "";
-            item.sRcvDataEnd = "";
-            item.nDataEndLen = 0;
-            item.nRcvDataEndLen = 0;
+            SetOPCUAAttrList(item, sFrameData, sReceiveFrameData);
         }
 
         /// <summary>
@@ -472,9 +423,6 @@ namespace EBOX
             byte[] sReceiveFrameData;
             byte[] sHead = new byte[nIDPos - 7];
             List<byte> lFrame = new List<byte>();
-            string[] sString;
-            DataInfo attr = null;
-            DataInfo Rcvattr = null;
             m_SendAttrList.Clear();
             m_RcvAttrList.Clear();
             if (((item.nStatus == 1) && (m_NetItem.nMode == 0)) || ((item.nStatus == 0) && (m_NetItem.nMode == 1)))
@@ -509,12 +457,23 @@ namespace EBOX
             BitConverter.GetBytes(item.nTokenId).CopyTo(sFrameData, 12);
             BitConverter.GetBytes(item.nNumber).CopyTo(sFrameData, nIDPos - 11);
             sReceiveFrameData = Encoding.ASCII.GetBytes("MSGF");
+            item.nCopyFlags = 1;
+            SetOPCUAAttrList(item, sFrameData, sReceiveFrameData);
+        }
+
+        /// <summary>
+        /// OPCUA帧按字节填入发送、接收属性列表，无校验和结束符
+        /// </summary>
+        private void SetOPCUAAttrList(FrameDataItem item, byte[] sFrameData, byte[] sReceiveFrameData)
+        {
+            string[] sString;
+            DataInfo attr = null;
+            DataInfo Rcvattr = null;
             sString = new string[sFrameData.Length];
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < sString.Length && i < 8; i++)
             {
                 sString[i] = (i < 4) ? "报文头" : "帧长度";
             }
-            item.nCopyFlags = 1;
             item.sDataTop = "";
             item.nDataTopLen = sFrameData.Length;
             for (int i = 0; i < item.nDataTopLen; i++)
