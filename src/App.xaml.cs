@@ -164,16 +164,7 @@ namespace EBOX
         /// </summary>
         public static void ReadReportData()
         {
-            ProjectFile file;
-            try
-            {
-                file = ReadProjectFile(m_sFileName);
-            }
-            catch (Exception err)
-            {
-                MessageBox.Show("工程文件读取失败：" + err.Message);
-                return;
-            }
+            ProjectFile file = ReadOpenProject();
             if (file != null)
             {
                 SetList(EBoxMainWindow.m_ReportCfgData, file.ReportCfgData);
@@ -185,16 +176,7 @@ namespace EBOX
         /// </summary>
         public static void ReadRmoteData()
         {
-            ProjectFile file;
-            try
-            {
-                file = ReadProjectFile(m_sFileName);
-            }
-            catch (Exception err)
-            {
-                MessageBox.Show("工程文件读取失败：" + err.Message);
-                return;
-            }
+            ProjectFile file = ReadOpenProject();
             if (file != null)
             {
                 SetList(EBoxMainWindow.m_RmoteData, file.RmoteData);
@@ -251,6 +233,20 @@ namespace EBOX
         private static ProjectFile ReadProjectFile(string sFileName)
         {
             return JsonConvert.DeserializeObject<ProjectFile>(File.ReadAllText(sFileName));
+        }
+
+        //读取当前打开的工程，失败时提示并返回null
+        private static ProjectFile ReadOpenProject()
+        {
+            try
+            {
+                return ReadProjectFile(m_sFileName);
+            }
+            catch (Exception err)
+            {
+                MessageBox.Show("工程文件读取失败：" + err.Message);
+                return null;
+            }
         }
 
         private static void SetList<T>(ObservableCollection<T> list, ObservableCollection<T> items)
