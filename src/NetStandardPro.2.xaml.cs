@@ -144,6 +144,9 @@ namespace EBOX
                         case 15:     //Siemens ext
                             UpdateS7HandProtocol(m_nCurDataItem);
                             break;
+                        case 14:     //FANUC
+                            UpdateFANUCHandProtocol(m_nCurDataItem);
+                            break;
                         case 16:     //OPC UA
                             UpdateOPCUAHandProtocol(m_nCurDataItem);
                             break;

@@ -250,10 +250,9 @@ namespace EBOX
                 nDataOff = item.nDesOff;
                 nDataByte = (item.nDesOff * 8) + item.nDesOff2;
             }
-            // This tests m_nCurDataItem.nStatus, not item.nStatus. A value of 0 builds a 31-byte
-            // read request with a 25-byte response header. Any other value builds a 35-byte write
-            // request header with a 22-byte response.
-            if (m_nCurDataItem.nStatus == 0)
+            // A status of 0 builds a 31-byte read request with a 25-byte response header. Any
+            // other value builds a 35-byte write request header with a 22-byte response.
+            if (item.nStatus == 0)
             {
                 sRcvString[15] = "字节标识";
                 sString[15] = sRcvString[15];
@@ -745,7 +744,7 @@ namespace EBOX
                 // Write requests put their data slots on the send list, and reads put them on the
                 // receive list. Numbering continues after the header. nStartAttrNum records the
                 // index of the first slot: 35 for a write, 25 for a read.
-                if (m_nCurDataItem.nStatus == 1)
+                if (item.nStatus == 1)
                 {
                     nTemp1 = nAttrNum;
                     // Adds one entry per data byte. Each entry carries the same type, offset,

@@ -1286,6 +1286,16 @@ namespace EBOX
             this.Top = 0.0;
             this.Width = System.Windows.SystemParameters.PrimaryScreenWidth;
             this.Height = System.Windows.SystemParameters.PrimaryScreenHeight - 30;
+            InitGUIDataInfo();
+        }
+
+        /// <summary>
+        /// Shows the project's current Ethernet mode, frames and report. Runs on load and again
+        /// after a dialog (new, open, Ethernet settings) has changed them.
+        /// </summary>
+        private void InitGUIDataInfo()
+        {
+            m_NetItem = EBoxMainWindow.m_CurNetItem;
             // A mode outside 0–2 leaves sFuncType as it was.
             switch (m_NetItem.nMode)
             {
@@ -1308,8 +1318,6 @@ namespace EBOX
                     }
                     break;
             }
-            // The label reads the mode from EBoxMainWindow.m_CurNetItem, while the switch above
-            // uses m_NetItem.
             this.lbMode.Content = EBoxMainWindow.sComMode[EBoxMainWindow.m_CurNetItem.nMode];
 
 

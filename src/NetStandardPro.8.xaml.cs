@@ -621,6 +621,7 @@ namespace EBOX
             m_nCurReport = -1;
             m_nCurDisplay = mainDataGrid.SelectedIndex;
             SetCurItem();
+            SetFrameDataPara(m_FrameData[m_nCurItem]);
         }
 
         /// <summary>
@@ -770,5 +771,90 @@ namespace EBOX
                 MessageBox.Show(err.Message);
             }
         }
+
+        #region 工具栏及菜单
+        //新建、打开及网口设置：对话框关闭后按当前工程刷新本界面
+        private void ShowDialogAndRefresh(Window win)
+        {
+            Application.Current.Dispatcher.BeginInvoke(new Action(delegate
+            {
+                win.Owner = this;
+                win.ShowDialog();
+                InitGUIDataInfo();
+            }));
+        }
+        private void btCreateWin_Click(object sender, RoutedEventArgs e)
+        {
+            ShowDialogAndRefresh(new CreateProject());
+        }
+        private void btOpenWin_Click(object sender, RoutedEventArgs e)
+        {
+            ShowDialogAndRefresh(new OpenProject());
+        }
+        private void btNet_Click(object sender, RoutedEventArgs e)
+        {
+            ShowDialogAndRefresh(new NetSetting());
+        }
+        private void btSaveWin_Click(object sender, RoutedEventArgs e)
+        {
+            App.SaveAllFrameData();
+        }
+        //切换界面前置关闭标志，Window_Closing不再询问退出
+        private void btCom_Click(object sender, RoutedEventArgs e)
+        {
+            InfoFlag.m_nCloseFlag = 1;
+            EBoxMainWindow.ComWinShow(this);
+        }
+        private void btHome_Click(object sender, RoutedEventArgs e)
+        {
+            InfoFlag.m_nCloseFlag = 1;
+            EBoxMainWindow.HomeWindow(this);
+        }
+        private void btLocat_Click(object sender, RoutedEventArgs e)
+        {
+            InfoFlag.m_nCloseFlag = 1;
+            EBoxMainWindow.LocatWinShow(this);
+        }
+        private void btSolidify_Click(object sender, RoutedEventArgs e)
+        {
+            InfoFlag.m_nCloseFlag = 1;
+            EBoxMainWindow.SolidifyWinShow(this);
+        }
+        private void btReport_Click(object sender, RoutedEventArgs e)
+        {
+            InfoFlag.m_nCloseFlag = 1;
+            EBoxMainWindow.ReportWinShow(this);
+        }
+        private void menuComStandard_Click(object sender, RoutedEventArgs e)
+        {
+            InfoFlag.m_nCloseFlag = 1;
+            EBoxMainWindow.ComStandardProWinShow(this);
+        }
+        private void menuComFree_Click(object sender, RoutedEventArgs e)
+        {
+            InfoFlag.m_nCloseFlag = 1;
+            EBoxMainWindow.ComFreeWinShow(this);
+        }
+        private void menuNetStandard_Click(object sender, RoutedEventArgs e)
+        {
+            InfoFlag.m_nCloseFlag = 1;
+            EBoxMainWindow.NetStandardProWinShow(this);
+        }
+        private void menuNetFree_Click(object sender, RoutedEventArgs e)
+        {
+            InfoFlag.m_nCloseFlag = 1;
+            EBoxMainWindow.NetFreeWinShow(this);
+        }
+        private void menuMQTT_Click(object sender, RoutedEventArgs e)
+        {
+            InfoFlag.m_nCloseFlag = 1;
+            EBoxMainWindow.MQTTWinShow(this);
+        }
+        private void menuHTTP_Click(object sender, RoutedEventArgs e)
+        {
+            InfoFlag.m_nCloseFlag = 1;
+            EBoxMainWindow.HTTPWinShow(this);
+        }
+        #endregion
     }
 }

@@ -40,9 +40,9 @@ namespace EBOX
 
             item.sDataEnd = "";
             item.sRcvDataEnd = "";
-            // The direction comes from m_nCurDataItem.nStatus. With 0 the request asks for data
+            // The direction comes from item.nStatus. With 0 the request asks for data
             // and the reply returns it. Otherwise the request carries the data.
-            if (m_nCurDataItem.nStatus == 0)
+            if (item.nStatus == 0)
             {
                 sRcvNoteList[5] = "帧长度";
                 sRcvNoteList[6] = "站地址";
@@ -401,9 +401,9 @@ namespace EBOX
                 }
             }
 
-            // When item.nStatus matches m_nCurDataItem.nStatus, the placeholder type and offset
-            // always come from the side the frame did not address. In mode 0 writes and mode 1
-            // reads the frame uses the destination offset, so placeholders take the data side.
+            // The placeholder type and offset always come from the side the frame did not
+            // address. In mode 0 writes and mode 1 reads the frame uses the destination offset, so
+            // placeholders take the data side.
             if ((item.nStatus == 1 && m_NetItem.nMode == 0) || (item.nStatus == 0 && m_NetItem.nMode == 1))
             {
                 nDataType = item.nDataType;
@@ -465,7 +465,7 @@ namespace EBOX
             // Data placeholders carry no value. Each holds the index of the first data item and
             // the total byte count nlen. Writes add them to the send list after the header, reads
             // to the receive list.
-            if (m_nCurDataItem.nStatus == 1)
+            if (item.nStatus == 1)
             {
                 nStartnum = nNowAttrNum;
                 for (j = 0; j < nlen; j++)
@@ -672,8 +672,8 @@ namespace EBOX
             {
                 nDataLen = nlen * 2;
 
-                if ((m_nCurDataItem.nStatus == 0 && m_NetItem.nMode == 0)
-                        || ((m_nCurDataItem.nStatus == 1 && m_NetItem.nMode == 1) || m_NetItem.nMode == 2))
+                if ((item.nStatus == 0 && m_NetItem.nMode == 0)
+                        || ((item.nStatus == 1 && m_NetItem.nMode == 1) || m_NetItem.nMode == 2))
                 {
                     if (item.nDesType == 0 && m_nCurDataItem.nCloudType == 0)
                     {
@@ -685,8 +685,8 @@ namespace EBOX
                 Num[0] = 0xB0; Num[1] = 0xB2; Num[2] = 0xB1; Num[3] = 0x82; Num[4] = 0x90; Num[5] = 0x91;
                 Num[6] = 0x92; Num[7] = 0x93; Num[8] = 0x94; Num[9] = 0x95; Num[10] = 0x96; Num[11] = 0x97;
                 Num[12] = 0x98;
-                if ((m_nCurDataItem.nStatus == 0 && m_NetItem.nMode == 0)
-                        || ((m_nCurDataItem.nStatus == 1 && m_NetItem.nMode == 1) || m_NetItem.nMode == 2))
+                if ((item.nStatus == 0 && m_NetItem.nMode == 0)
+                        || ((item.nStatus == 1 && m_NetItem.nMode == 1) || m_NetItem.nMode == 2))
                 {
                     if (item.nDesType == 2)
                     {
@@ -713,7 +713,7 @@ namespace EBOX
                 nStartnum = item.nDesOff;
                 nOffEnd2 = item.nDesOff2;
             }
-            if (m_nCurDataItem.nStatus == 0)
+            if (item.nStatus == 0)
             {
                 // The read command 01 01 holds the area code, the 16-bit address high then low,
                 // bit 00 and the 16-bit count. Address and count above 65535 lose their high bits.
@@ -820,7 +820,7 @@ namespace EBOX
             // follow the 30-byte reply header.
             if (item.nCopyFlags == 1)
             {
-                if (m_nCurDataItem.nStatus == 1)
+                if (item.nStatus == 1)
                 {
                     nStartAttrNum = nOffStart;
                     for (j = 0; j < nDataLen; j++)
@@ -911,8 +911,8 @@ namespace EBOX
             {
                 nDataLen = nlen * 2;
 
-                if ((m_nCurDataItem.nStatus == 0 && m_NetItem.nMode == 0)
-                        || ((m_nCurDataItem.nStatus == 1 && m_NetItem.nMode == 1) || m_NetItem.nMode == 2))
+                if ((item.nStatus == 0 && m_NetItem.nMode == 0)
+                        || ((item.nStatus == 1 && m_NetItem.nMode == 1) || m_NetItem.nMode == 2))
                 {
                     if (item.nDesType == 0 && m_nCurDataItem.nCloudType == 0)
                     {
@@ -924,8 +924,8 @@ namespace EBOX
                 Num[0] = 0xB0; Num[1] = 0xB2; Num[2] = 0xB1; Num[3] = 0x82; Num[4] = 0x90; Num[5] = 0x91;
                 Num[6] = 0x92; Num[7] = 0x93; Num[8] = 0x94; Num[9] = 0x95; Num[10] = 0x96; Num[11] = 0x97;
                 Num[12] = 0x98;
-                if ((m_nCurDataItem.nStatus == 0 && m_NetItem.nMode == 0)
-                        || ((m_nCurDataItem.nStatus == 1 && m_NetItem.nMode == 1) || m_NetItem.nMode == 2))
+                if ((item.nStatus == 0 && m_NetItem.nMode == 0)
+                        || ((item.nStatus == 1 && m_NetItem.nMode == 1) || m_NetItem.nMode == 2))
                 {
                     if (item.nDesType == 2)
                     {
@@ -950,7 +950,7 @@ namespace EBOX
                 nStartnum = item.nDesOff;
                 nOffEnd2 = item.nDesOff2;
             }
-            if (m_nCurDataItem.nStatus == 0)
+            if (item.nStatus == 0)
             {
                 StringBuffer[0] = 0x01; StringBuffer[1] = 0x01; StringBuffer[2] = Num[nDataType]; StringBuffer[3] = (byte)((nStartnum >> 8) & 0xFF); StringBuffer[4] = (byte)(nStartnum & 0xFF); StringBuffer[5] = 0x00; StringBuffer[6] = (byte)((nlen >> 8) & 0xFF); StringBuffer[7] = (byte)(nlen & 0xFF);
 
@@ -1040,7 +1040,7 @@ namespace EBOX
 
             if (item.nCopyFlags == 1)
             {
-                if (m_nCurDataItem.nStatus == 1)
+                if (item.nStatus == 1)
                 {
                     nStartAttrNum = nOffStart;
                     for (j = 0; j < nDataLen; j++)
