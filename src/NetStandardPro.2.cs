@@ -180,6 +180,10 @@ namespace EBOX
 							num7 = item.nDataOff + 200;
 							text4 = "CN";
 							break;
+						case 10:
+							num7 = item.nDataOff;
+							text4 = "W ";
+							break;
 						}
 					}
 				}
@@ -264,6 +268,10 @@ namespace EBOX
 						case 9:
 							num7 = item.nDataOff + 200;
 							text4 = "CN";
+							break;
+						case 10:
+							num7 = item.nDataOff;
+							text4 = "W ";
 							break;
 						}
 					}

@@ -664,6 +664,10 @@ namespace EBOX
                                 TempStr2 = (item.nDataOff + 200).ToString("D6");
                                 TempStr3 = "CN";
                                 break;
+                            case 10:
+                                TempStr2 = item.nDataOff.ToString("X6");
+                                TempStr3 = "W*";
+                                break;
                         }
                     }
 
@@ -774,6 +778,10 @@ namespace EBOX
                             case 9:
                                 TempStr2 = (item.nDataOff + 200).ToString("D6");
                                 TempStr3 = "CN";
+                                break;
+                            case 10:
+                                TempStr2 = item.nDataOff.ToString("X6");
+                                TempStr3 = "W*";
                                 break;
                         }
                     }

@@ -901,6 +901,10 @@ namespace EBOX
                                 hexMode = (item.nDataOff + 200).ToString("X8");
                                 sExLine = "CN";
                                 break;
+                            case 10:
+                                hexMode = item.nDataOff.ToString("X8");
+                                sExLine = "W ";
+                                break;
                         }
                     }
                 }
@@ -988,6 +992,10 @@ namespace EBOX
                             case 9:										//计数器线圈
                                 hexMode = (item.nDataOff + 200).ToString("X8");
                                 sExLine = "CN";
+                                break;
+                            case 10:
+                                hexMode = item.nDataOff.ToString("X8");
+                                sExLine = "W ";
                                 break;
                         }
                         
