@@ -728,7 +728,7 @@ namespace EBOX
                         SendStr += (nByteLen + 24).ToString("X4");
                         SendStr += "0010";
                         SendStr += "1401";
-                        if (item.nDesType == 1 && (item.nNumber % 16 > 0))
+                        if (item.nDesType == 0 && item.nCloudType == 0 && (item.nNumber % 16 > 0))
                         {
                             SendStr += "0001";
                         }
@@ -825,7 +825,7 @@ namespace EBOX
                         SendStr += (nByteLen + 24).ToString("X4");
                         SendStr += "0010";
                         SendStr += "1401";
-                        if (item.nDesType == 1 && (item.nNumber % 16 > 0))
+                        if (item.nDesType == 0 && item.nCloudType == 0 && (item.nNumber % 16 > 0))
                         {
                             SendStr += "0001";
                         }

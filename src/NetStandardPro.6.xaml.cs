@@ -294,9 +294,10 @@ namespace EBOX
                         sData += ((iByte + 12 >> 8) & 0xff).ToString("X2");
                         sData += "1000";
                         sData += "0114";
-                        // The bit-unit subcommand is sent only when nDesType is 1 and nNumber is
-                        // not a multiple of 16. Every other case sends word units.
-                        if ((1 == item.nDesType) && (0 != item.nNumber % 16))
+                        // The bit-unit subcommand is sent only when nDesType is 0 with nCloudType 0
+                        // and nNumber is not a multiple of 16, the same test as the length above.
+                        // Every other case sends word units.
+                        if ((0 == item.nDesType) && (0 == item.nCloudType) && (0 != item.nNumber % 16))
                         {
                             sData += "0100";
                         }
@@ -390,7 +391,7 @@ namespace EBOX
                         sData += ((iByte + 12 >> 8) & 0xff).ToString("X2");
                         sData += "1000";
                         sData += "0114";
-                        if ((1 == item.nDesType) && (0 != item.nNumber % 16))
+                        if ((0 == item.nDesType) && (0 == item.nCloudType) && (0 != item.nNumber % 16))
                         {
                             sData += "0100";
                         }
