@@ -664,6 +664,10 @@ namespace EBOX
                                 TempStr2 = (item.nDataOff + 200).ToString("D6");
                                 TempStr3 = "CN";
                                 break;
+                            case 10:
+                                TempStr2 = item.nDataOff.ToString("X6");
+                                TempStr3 = "W*";
+                                break;
                         }
                     }
 
@@ -724,7 +728,7 @@ namespace EBOX
                         SendStr += (nByteLen + 24).ToString("X4");
                         SendStr += "0010";
                         SendStr += "1401";
-                        if (item.nDesType == 1 && (item.nNumber % 16 > 0))
+                        if (item.nDesType == 0 && item.nCloudType == 0 && (item.nNumber % 16 > 0))
                         {
                             SendStr += "0001";
                         }
@@ -775,6 +779,10 @@ namespace EBOX
                                 TempStr2 = (item.nDataOff + 200).ToString("D6");
                                 TempStr3 = "CN";
                                 break;
+                            case 10:
+                                TempStr2 = item.nDataOff.ToString("X6");
+                                TempStr3 = "W*";
+                                break;
                         }
                     }
                     else if (m_NetItem.nMode == 2)
@@ -817,7 +825,7 @@ namespace EBOX
                         SendStr += (nByteLen + 24).ToString("X4");
                         SendStr += "0010";
                         SendStr += "1401";
-                        if (item.nDesType == 1 && (item.nNumber % 16 > 0))
+                        if (item.nDesType == 0 && item.nCloudType == 0 && (item.nNumber % 16 > 0))
                         {
                             SendStr += "0001";
                         }
