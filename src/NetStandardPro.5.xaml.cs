@@ -326,9 +326,9 @@ namespace EBOX
                  m_RcvAttrList.Add(rcvItem);
                 nRcvAttrNum += 1;
             }
-            // The branch is decided by m_nCurDataItem.nStatus, not by item. Status 1 places the
-            // data slots after the request header, and otherwise after the response header.
-            if (m_nCurDataItem.nStatus == 1)
+            // Status 1 places the data slots after the request header, and otherwise after the
+            // response header.
+            if (item.nStatus == 1)
             {
                 // The first data slot's index is kept so every slot can point back to the start of
                 // its block through nStartAttrNum.
