@@ -29,7 +29,7 @@ namespace EBOX
 		public static Window mainWin;
 		/// <summary>
 		/// Fills the static lookup tables, resets the form flags, lays out the default local
-		/// address map and gives the MQTT and HTTP settings fresh lists. The tables are written by
+		/// address map and sets MQTT and HTTP up as a new project does. The tables are written by
 		/// index, so each array initializer must keep at least as many slots as are assigned here.
 		/// Both protocol tables have 21 slots, indices 0 to 20, and slots never assigned stay null.
 		/// </summary>
@@ -300,15 +300,11 @@ namespace EBOX
 			m_AddrStartOff = m_AddrStartOff + nOff + nSize;
 			m_AllCfgItem.nMAOStart = (int)(47200 + nID);
 			//------------------MQTT-----------------------
-			m_mqttNet.subCfg = new MQTT_SUBCONFIG();
-			m_mqttNet.pubCfg = new ObservableCollection<JSON_COMFIG>();
 			// m_JsonSubCfg and m_JsonCfgData are the same objects as m_mqttNet.subCfg and pubCfg,
 			// so edits through either name are shared.
-			m_JsonSubCfg = m_mqttNet.subCfg;
-			m_JsonCfgData = m_mqttNet.pubCfg;
+			InitMQTTData();
 			//------------------HTTP-----------------------
-			m_httpNet.pubCfg = new ObservableCollection<JSON_COMFIG>();
-            m_httpNet.puburl = new ObservableCollection<TopicItem>();
+			InitHTTPData();
 
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
 			InitializeComponent();
