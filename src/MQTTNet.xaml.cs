@@ -426,6 +426,7 @@ namespace EBOX
                 MQTTDetailSet tr = new MQTTDetailSet(m_mqttNetInfo);		//创建窗体tr，并传入MQTT配置
                 tr.Owner = this;									//设置本页面为tr的父类
                 tr.ShowDialog();									//以对话框的形式打开窗体
+                UpdateMQTTDataGUI(m_mqttNetInfo);
             }));
         }
 
