@@ -154,16 +154,6 @@ namespace EBOX
 
             this.txtSrcJson.Text = jsonTmp.jsonDataSrc;
 
-            for (int i = 0; i < jsonTmp.json_var.Count; i++)
-            {
-                JsonDataItem jsonItem = new JsonDataItem();
-
-                JsonDataItem tmpJson = jsonTmp.json_var[i];
-
-                CopyJsonDataItem(tmpJson, jsonItem, 0, 0);
-                m_JsonCfg.json_var.Add(jsonItem);
-                m_jsonData.Add(jsonItem);
-            }
             m_JsonCfg.jsonData = jsonTmp.jsonData;
             m_JsonCfg.jsonDataSrc = jsonTmp.jsonDataSrc;
             // Templates with an empty jsonModData fall back to jsonData.
@@ -174,6 +164,18 @@ namespace EBOX
             else
             {
                 m_JsonCfg.jsonModData = jsonTmp.jsonModData;
+            }
+            for (int i = 0; i < jsonTmp.json_var.Count; i++)
+            {
+                JsonDataItem jsonItem = new JsonDataItem();
+
+                JsonDataItem tmpJson = jsonTmp.json_var[i];
+
+                // The stored positions index jsonData; the header prefix is taken off so they
+                // index jsonModData, as after 解析, and adding or modifying puts it back once.
+                CopyJsonDataItem(tmpJson, jsonItem, m_JsonCfg.jsonModData.Length - m_JsonCfg.jsonData.Length, 0);
+                m_JsonCfg.json_var.Add(jsonItem);
+                m_jsonData.Add(jsonItem);
             }
         }
 
@@ -873,7 +875,7 @@ namespace EBOX
                     return;
                 }
                 sAddOff =Microsoft.VisualBasic.Interaction.InputBox("在JSON帧前添加附加的头字符", "JSON帧头字符输入", "J");
-                if (m_JsonCfg.jsonData.Length + sAddOff.Length > MQTT_PAYLOAD_MAX)
+                if (m_JsonCfg.jsonModData.Length + sAddOff.Length > MQTT_PAYLOAD_MAX)
                 {
                     MessageBox.Show("Json数据帧配置最大长度：" + MQTT_PAYLOAD_MAX.ToString());
                     return;
