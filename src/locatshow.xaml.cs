@@ -392,7 +392,6 @@ namespace EBOX
 
         private void btSaveWin_Click(object sender, RoutedEventArgs e)
         {
-            InfoFlag.m_nCloseFlag = 1;
             //保存工程
             App.SaveAllFrameData();
         }
