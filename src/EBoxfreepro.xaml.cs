@@ -1911,6 +1911,7 @@ namespace EBOX
                 FrameDataItem iter = m_ImportFrameItem[i];
                 m_FrameData.Add(iter);
             }
+            EBoxMainWindow.UpdateFrameNum(m_nType);
 
             UpdateReportData(); //更新表格数据 包括第一个表格和勾选指令界面
             UpdateFrameData();//界面数据变化 更新

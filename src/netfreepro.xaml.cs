@@ -1291,6 +1291,7 @@ namespace EBOX
                 FrameDataItem p = pData[i];
                 m_FrameData.Add(p);
             }
+            EBoxMainWindow.UpdateFrameNum(m_nType);
             UpdateReportData();
             UpdateFrameData();
         }
