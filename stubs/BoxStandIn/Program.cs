@@ -168,13 +168,12 @@ namespace BoxStandIn
             if (!Fill(length, FrameGapMs)) { DropIncomplete(Name(type)); return; }
             byte[] frame = Take(length);
 
-            // The program tries each frame twice; a repeat (usually after our answer was cleared or
-            // lost) gets the same answer again and is not counted twice.
-            bool repeat = _lastFrame != null && type != 8 && Same(frame, _lastFrame);
+            // The program sends a frame again only after it got no answer, so only a frame equal to
+            // an unanswered previous one is its retry. Any other frame is counted, equal or not.
+            bool repeat = _lastFrame != null && _lastAnswer == null && type != 8 && Same(frame, _lastFrame);
             if (repeat)
             {
-                Say($"{Name(type)} frame repeated by the program: {(_lastAnswer != null ? "answered again" : "not answered (was not answered before)")}, not counted again");
-                if (_lastAnswer != null) Answer(_lastAnswer);
+                Say($"{Name(type)} frame repeated by the program: not answered (was not answered before), not counted");
                 return;
             }
             byte[] answer = kind == 1 ? Request(frame) : kind == 3 ? Finish(frame) : Data(frame);
