@@ -321,7 +321,7 @@ namespace EBOX
                     switch (item.nDesType)
                     {
                         case 0:
-                            if (m_nCurDataItem.nCloudType == 0)
+                            if (item.nCloudType == 0)
                             {
                                 if (item.nNumber == 1)
                                 {
@@ -425,7 +425,7 @@ namespace EBOX
                     switch (item.nDesType)
                     {
                         case 0:
-                            if (m_nCurDataItem.nCloudType == 0)
+                            if (item.nCloudType == 0)
                             {
                                 // When byte 0x20 is 3, the length at 0x21 to 0x22 is a plain
                                 // count. When it is 4, the length is in bits. Example: 3 words
@@ -516,7 +516,7 @@ namespace EBOX
                     switch (item.nDesType)
                     {
                         case 0:
-                            if (m_nCurDataItem.nCloudType == 0)
+                            if (item.nCloudType == 0)
                             {
                                 if (item.nNumber == 1)
                                 {

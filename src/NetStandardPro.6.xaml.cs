@@ -269,7 +269,6 @@ namespace EBOX
                                     {
                                         number = (item.nNumber + 15) / 16;
                                         iByte = number * 2;
-                                        iByte = iByte * 2;
                                     }
                                 }
                                 else

@@ -675,7 +675,7 @@ namespace EBOX
                 if ((item.nStatus == 0 && m_NetItem.nMode == 0)
                         || ((item.nStatus == 1 && m_NetItem.nMode == 1) || m_NetItem.nMode == 2))
                 {
-                    if (item.nDesType == 0 && m_nCurDataItem.nCloudType == 0)
+                    if (item.nDesType == 0 && item.nCloudType == 0)
                     {
                         nlen = (item.nNumber + 15) / 16;
                         nDataLen = nlen * 2;
@@ -914,7 +914,7 @@ namespace EBOX
                 if ((item.nStatus == 0 && m_NetItem.nMode == 0)
                         || ((item.nStatus == 1 && m_NetItem.nMode == 1) || m_NetItem.nMode == 2))
                 {
-                    if (item.nDesType == 0 && m_nCurDataItem.nCloudType == 0)
+                    if (item.nDesType == 0 && item.nCloudType == 0)
                     {
                         nlen = (item.nNumber + 15) / 16;
                         nDataLen = nlen * 2;
