@@ -99,6 +99,9 @@ namespace EBOX
             try
             {
                 int nNewMode = 0;//连接两个端口的模式，主主，主从，无效 从从
+                // This throws on empty, non-numeric or out-of-range text, before any field is
+                // written.
+                int nByteTimeout = Convert.ToInt32(txtByteTimeout.Text);
                 m_nOldMode = m_COMItem.nMode;
                 m_COMItem.nMode = comboxMod.SelectedIndex;
                 m_COMItem.nComMode = comboxCOM.SelectedIndex;
@@ -106,9 +109,7 @@ namespace EBOX
                 m_COMItem.nParity = cbParity.SelectedIndex;
                 m_COMItem.nStop = cbStopBit.SelectedIndex;
                 m_COMItem.nData = cbDataBit.SelectedIndex;
-                // This throws on empty, non-numeric or out-of-range text, and by then the fields
-                // above are already written.
-                m_COMItem.nByteTimeout = Convert.ToInt32(txtByteTimeout.Text);
+                m_COMItem.nByteTimeout = nByteTimeout;
                 // A mode change clears the port's buffered data.
                 if(m_nOldMode != m_COMItem.nMode)
                 {
