@@ -157,7 +157,10 @@ namespace EBOX
                         {
                             lDesType.Add(new City() { Name = sDataType[i], Value = i + 1 });
                         }
-                        m_nSationFlag = m_proInfo.proSendReadInfo.StationFlag;
+                        if (m_proInfo.proSendReadInfo != null)
+                        {
+                            m_nSationFlag = m_proInfo.proSendReadInfo.StationFlag;
+                        }
                         m_nCurDataItem.nDataFormat = (int)m_proInfo.DataFormat;
                         break;
                 }
