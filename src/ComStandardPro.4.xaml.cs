@@ -631,6 +631,7 @@ namespace EBOX
                         txtSourcePos.Text = m_nCurDataItem.nDesOff.ToString();
                         return;
                     }
+                    m_nCurDataItem.nDesOff = nSourcePos;
                 }
             }
             catch (System.Exception ex)
@@ -647,7 +648,7 @@ namespace EBOX
                     if (m_nCurDataItem.nDesType <= 1 || m_nCurDataItem.nDesOff2 > 0)
                         txtSourcePos.Text += "." + m_nCurDataItem.nDesOff2.ToString();
                 }
-                else if (m_nCurDataItem.nDesType <= 2 && comboxProtocol.SelectedIndex == 0)
+                else if (m_nCurDataItem.nDesType <= 2 && comboxProtocol.SelectedIndex == 5)
                 {
                     if (m_nCurDataItem.nDesOff > 0)
                         txtSourcePos.Text = m_nCurDataItem.nDesOff.ToString() + m_nCurDataItem.nDesOff2.ToString("X1");
