@@ -288,12 +288,17 @@ namespace EBOX
                             else
                             {
                                 sSendDataTop += "0F";
-                                nLen = item.nNumber * 16;
+                                if (item.nDataType != 1)
+                                    nLen = item.nNumber * 16;
                             }
                             break;
                         case 1:
                             if (item.nDataType == 1)
+                            {
                                 nLen = (item.nNumber + 15) / 16;
+                                if (nLen > 1)
+                                    nECCLen = nLen * 2;
+                            }
                             else
                                 nLen = item.nNumber;
                             // One register goes as 06, more as 10; 20 bits pack into 2 registers
@@ -921,9 +926,7 @@ namespace EBOX
             item.nRcvECCEnd = nRcvPos - 1;
             item.nRcvECCPos = nRcvPos;
             nStart = nSendPos;
-            // This case leaves the reply without CRC entries, as in UpdateModbusProtocol.
-            if (item.nDataType == 1 && item.nNumber == 1 && item.nDesType == 0 && m_ComItem.nMode == 0)
-                item.nRcvECCType = 0;
+            // Every write here is function 10, so its reply carries CRC entries as well.
 
             if (item.nRcvECCType > 0)
             {
