@@ -308,7 +308,7 @@ namespace EBOX
                                 break;
                             case 7:										// 7- D	
                                 sAddr = item.nDataOff.ToString("D4");
-                                sLP += "5752";				//意思为格式4读写bit成批
+                                sLP += "5757";				//意思为格式4读写bit成批
                                 sLP += "3052";		 			//意思为PLC型号
                                 break;
                         }
@@ -382,7 +382,7 @@ namespace EBOX
                                 break;
                             case 6:										// 6- D	
                                 sAddr = item.nDataOff.ToString("D4");
-                                sLP += "5752";				//意思为格式4读写bit成批
+                                sLP += "5757";				//意思为格式4读写bit成批
                                 sLP += "3052";				//意思为PLC型号
                                 break;
                         }
