@@ -191,7 +191,7 @@ namespace EBOX
                             {
                                 item.sRcvDataEnd = "16E5";
                                 item.sDataEnd = "16E5";
-                                sRcvFrame = "68 08 08 68 80 5C 02 16 B0 01";
+                                sRcvFrame = "68 08 08 68 80 5C 02 16 B0 07 01";
                                 sRcvFrame = sRcvFrame.Replace(" ", "");
                                 // Same layout as the reply template in the receiver branch: index
                                 // 10 is byte 5.
@@ -429,9 +429,9 @@ namespace EBOX
 
                                 sTemp = sTemp.Replace(" ", "");
                                 // The sender string holds 68, LE, LEr, 68 before this point, so
-                                // index 8 is again byte 4. The raw station number is inserted
-                                // here.
-                                sTemp = sTemp.Insert(8, item.nStation.ToString("X2"));
+                                // index 8 is again byte 4. The station number plus 0x80 is
+                                // inserted here.
+                                sTemp = sTemp.Insert(8, (item.nStation + 0x80).ToString("X2"));
                             }
                             sTemp = sTemp.Replace(" ", "");
                             break;
