@@ -93,7 +93,7 @@ namespace EBOX
                         case 2:
                             s += "RCC";
                             srcv += "RC";
-                            s += sMewDataType[item.nDataType];
+                            s += sMewDataType[item.nDesType + 1];
                             s += item.nDesOff.ToString("D4");
                             s += (item.nDesOff + nNumber - 1).ToString("D4");
                             break;
@@ -102,7 +102,7 @@ namespace EBOX
                         case 5:
                             s += "RD";
                             srcv += "RD";
-                            s += sMewDataType[item.nDataType];
+                            s += sMewDataType[item.nDesType + 1];
                             s += item.nDesOff.ToString("D5");
                             s += (item.nDesOff + nNumber - 1).ToString("D5");
                             break;
