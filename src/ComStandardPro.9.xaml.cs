@@ -648,8 +648,8 @@ namespace EBOX
 
                 m_ComItem =  EBoxMainWindow.m_AllCOMItem[dataItem.nCOMType];
                 {
-                    if ((m_nCurDataItem.nStatus == 1 && m_ComItem.nMode == 0) ||
-                         (m_nCurDataItem.nStatus == 0 && m_ComItem.nMode == 1))
+                    if ((dataItem.nStatus == 1 && m_ComItem.nMode == 0) ||
+                         (dataItem.nStatus == 0 && m_ComItem.nMode == 1))
                     {
                         // Protocol 5 shows a decimal word followed by one hex digit for the bit.
                         // Offset 12 with bit 10 gives "12A", and offset 0 gives only "A". Protocol
@@ -673,7 +673,7 @@ namespace EBOX
                         {
                             txtSourcePos.Text = dataItem.nDesOff.ToString();
                         }
-                        if(dataItem.nDesOff2> 0 && dataItem.nProtocol != 5)
+                        if(dataItem.nDesOff2> 0 && dataItem.nProtocol != 5 && dataItem.nProtocol != 2 && dataItem.nProtocol != 10 && dataItem.nProtocol != 11)
                             txtSourcePos.Text += ("." + dataItem.nDesOff2.ToString());
                         else if (dataItem.nProtocol == 2 || dataItem.nProtocol == 10 || dataItem.nProtocol == 11)
                         {
@@ -703,19 +703,19 @@ namespace EBOX
                             case 2:
                             case 10:
                             case 11:
-                                if (m_ComItem.nMode == 2 && m_nCurDataItem.nStatus == 1)
+                                if (m_ComItem.nMode == 2 && dataItem.nStatus == 1)
                                     deltaType = 1;
                                 else
                                     deltaType = 2;
                                 break;
                             case 5:
-                                if (m_ComItem.nMode == 2 && m_nCurDataItem.nStatus == 1)
+                                if (m_ComItem.nMode == 2 && dataItem.nStatus == 1)
                                     deltaType = 2;
                                 else
                                     deltaType = 3;
                                 break;
                             case 6:
-                                if (m_ComItem.nMode == 2 && m_nCurDataItem.nStatus == 1)
+                                if (m_ComItem.nMode == 2 && dataItem.nStatus == 1)
                                     deltaType = 0;
                                 else
                                     deltaType = 1;
