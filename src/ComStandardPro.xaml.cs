@@ -205,9 +205,9 @@ namespace EBOX
             int nRow = 1;
             int nFunc = 0;
             DataGridRow row = e.Row;
-            m_nCurDisplay = mainDataGrid.SelectedIndex;
+            m_nCurDisplay = (row != null) ? row.GetIndex() : -1;
             SetCurItem();
-            if (row != null && e.DetailsElement != null && e.DetailsElement.FindName("detailGrid") != null)
+            if (row != null && m_nCurItem >= 0 && e.DetailsElement != null && e.DetailsElement.FindName("detailGrid") != null)
             {
                 DataGrid detailGrid = e.DetailsElement.FindName("detailGrid") as DataGrid;
                 ObservableCollection<DisplayItem> DataSourceList = new ObservableCollection<DisplayItem>();
@@ -279,6 +279,8 @@ namespace EBOX
                     }
                 }
             }
+            m_nCurDisplay = mainDataGrid.SelectedIndex;
+            SetCurItem();
         }
         private void mainDataGrid_LoadingRow(object sender, DataGridRowEventArgs e)
         {
