@@ -1259,7 +1259,7 @@ namespace EBOX
                                                         {
                                                             raddr.sSourceAdd = raddr.sSourceAdd + ((nCount + 1) * nStep + dataitem.nDataOff - 1);
                                                         }
-                                                        raddr.sSourceAdd = raddr.sSourceAdd + (dataitem.nDataOff2 + 15).ToString("X1");
+                                                        raddr.sSourceAdd = raddr.sSourceAdd + ((dataitem.nDataOff2 + 15) & 0xF).ToString("X1");
                                                     }
                                                     else
                                                     {
@@ -2370,10 +2370,10 @@ namespace EBOX
                                         newreportAllConfig.sDesAddr = newreportAllConfig.sDesAddr + "其他模块" + nLocalIndex;
                                         newreportAllConfig.sDesAddr = newreportAllConfig.sDesAddr + ",DI" + (nIndex + 1) + "-DI" +
                                                                       (nData + nIndex);
-                                        // Rows here cover 16 DI each, and nData / 16 truncates. A
-                                        // trailing group of fewer than 16 DI is not given a
-                                        // destination text in this loop.
-                                        for (nItem = 0; nItem < nData / 16; nItem++)
+                                        // Rows here cover 16 DI each. A trailing group of fewer
+                                        // than 16 DI gets a row of its own, ending at the last DI
+                                        // of the range.
+                                        for (nItem = 0; nItem < (nData + 15) / 16; nItem++)
                                         {
                                             if (newreportAllConfig.reportAddr.Count <= nMDONum + nItem)
                                             {
@@ -2382,7 +2382,7 @@ namespace EBOX
                                             ReprotAddr raddr = (ReprotAddr)newreportAllConfig.reportAddr[nMDONum + nItem];
                                             raddr.sDesAddr = "其他模块" + nLocalIndex +
                                                                      ",DI" + (nIndex + 1 + nItem * 16) + "-DI" +
-                                                                     (nIndex + (nItem + 1) * 16);
+                                                                     Math.Min(nIndex + (nItem + 1) * 16, nIndex + nData);
                                             raddr.sPLCAddr = (dataAddOffIItem.nStartOff + nIndex / 16 + nItem).ToString("D5");
                                             if (m == 1 && dataitem.nProtocol == 9 && newreportAllConfig.nNumber > 16)
                                             {
@@ -2493,7 +2493,7 @@ namespace EBOX
                                             // nStartOff + 2 × nAI32Num - 1.
                                             newreportAllConfig.sPLCAddr = newreportAllConfig.sPLCAddr + (dataAddOffIItem.nStartOff + nIndex * 2).ToString("D5") + '-' +
                                                                           (dataAddOffIItem.nStartOff + dataAddOffIItem.nAI32Num * 2 - 1).ToString("D5") + ' ';
-                                            newreportAllConfig.sDesAddr = "其他模块" + nLocalIndex;
+                                            newreportAllConfig.sDesAddr = newreportAllConfig.sDesAddr + "其他模块" + nLocalIndex;
                                             newreportAllConfig.sDesAddr = newreportAllConfig.sDesAddr + ",32AI" + (nIndex + 1) + "-32AI45  ";
                                             nCount = 0;
                                             // One row per channel left in the module, each showing
