@@ -201,11 +201,12 @@ namespace EBOX
                         {
                             DataInfo iter1 = lAttrData[i];
 
-                            // Only nAttrNum is moved here. Example: a checksum at 5 growing from 2
+                            // Both nAttrNum and nStartAttrNum are moved here. Example: a checksum at 5 growing from 2
                             // to 4 slots moves entry 7 to 9.
                             if (iter1.nAttrNum > dataInfo.nStartAttrNum)
                             {
                                 iter1.nAttrNum += dataInfo.nByteLen - tempLen;
+                                iter1.nStartAttrNum += dataInfo.nByteLen - tempLen;
                             }
                         }
                     }
@@ -915,6 +916,7 @@ namespace EBOX
                                 if ((iter.nStatus == 0 && nMode == 0) || (iter.nStatus == 1 && nMode == 1) || (nMode == 2) || (iter.nHandFlags > 0))
                                 {
 
+                                    if (i == 0 || (iter.nStatus == 0 && nMode == 0) || (iter.nStatus == 1 && nMode == 1) || nMode == 2)
                                     switch (j)
                                     {
                                         case 1:
