@@ -856,14 +856,15 @@ namespace EBOX
         public void SetReportCurItem()
         {
             // This maps a report row back to a frame index. The index moves up by one for each
-            // frame with nHandFlags above 1 met before the index is reached. Report row 2, with
-            // only frame 1 having nHandFlags 2, gives frame 3.
+            // frame without a report row (not first in its group, or nHandFlags above 0) met
+            // before the index is reached. Report row 2, with only frame 1 having nHandFlags 2,
+            // gives frame 3.
             m_nCurItem = m_nCurReport;
             for (int i = 0; i < m_FrameData.Count; i++)
             {
                 FrameDataItem iter = m_FrameData[i];
 
-                if (iter.nHandFlags > 1)
+                if (((iter.nFrameFlags & 0xff) != 0x1) || (iter.nHandFlags > 0))
                 {
                     m_nCurItem++;
                 }
