@@ -174,7 +174,7 @@ namespace EBOX
                                     break;
                                 case 2:
                                     nCreatePos = 16384 + item.nDesOff * 2;
-                                    sDataPos = nCreatePos.ToString("X5");
+                                    sDataPos = nCreatePos.ToString(n30mode == 1 ? "X5" : "X4");
                                     break;
                             }
                             break;
@@ -409,7 +409,7 @@ namespace EBOX
                     // Each address character becomes two hex digits of its ASCII code, so "0081"
                     // appends "30303831". For a single-bit write these go to the tail instead of
                     // the header.
-                    if (item.nStatus == 1 && item.nDataType == 1 && item.nNumber == 1)
+                    if (item.nStatus == 1 && item.nDataType == 1 && item.nNumber == 1 && m_ComItem.nMode == 0)
                     {
                         sDataEnd = sDataEnd + byteData[i].ToString("X2");
                     }
@@ -539,7 +539,7 @@ namespace EBOX
                 //status[0] nData
                 if (item.nStatus == 1)
                 {
-                    if ((item.nDataType != 1) || ((item.nDataType == 1) && (item.nNumber > 1)))
+                    if ((item.nDataType != 1) || ((item.nDataType == 1) && (item.nNumber > 1)) || (m_ComItem.nMode != 0))
                     {
                         nStartFlag = nNo;
                         // Data travels as ASCII hex with two characters per byte, so each data
