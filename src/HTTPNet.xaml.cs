@@ -651,6 +651,7 @@ namespace EBOX
             }
             else
             {
+                m_bTCPStart = false;
                 m_threadTCPRev.Abort();
                 m_Socket.Close();
                 return 0;
@@ -701,10 +702,12 @@ namespace EBOX
                 {
                     // Runs on its own thread. It writes up to 1024 bytes at a time into the shared
                     // SolidifyWin.m_rcvdata buffer and hands the count to SolidifyWin.GetTcpData.
-                    // The loop ends when m_bTCPStart is false after a receive, or when Receive
-                    // throws, as it does once the socket is closed or the thread is aborted. Both
-                    // ways end silently.
+                    // The loop ends when m_bTCPStart is false after a receive, when the box closes
+                    // the connection (Receive returns 0), or when Receive throws, as it does once
+                    // the socket is closed or the thread is aborted. All ways end silently.
                     nSize = m_Socket.Receive(SolidifyWin.m_rcvdata, 1024, SocketFlags.None);
+                    if (nSize == 0)
+                        break;
                     SolidifyWin.GetTcpData(nSize);
                 } while (m_bTCPStart);
             }
