@@ -365,6 +365,8 @@ namespace EBOX
                 {
                     //这里是接收线程使用的套接字 不会影响发送数据方法中使用的套接字
                     rdata = EBoxMainWindow.m_ClientSocket.Receive(m_rcvdata, 1024, SocketFlags.None);
+                    if (rdata == 0)
+                        break;
                     for (int i = 0; i < rdata; i++)
                     {
                         m_RcvData = m_RcvData + m_rcvdata[i].ToString("X2");
@@ -420,7 +422,7 @@ namespace EBOX
                                     NetStandardPro.m_sOPCNodeData = m_RcvData;
                                 }
                             }
-                            else
+                            else if (m_nSendTimes != 2)
                             {
                                 m_nSendFlag = 1;
                             }
@@ -1227,6 +1229,11 @@ namespace EBOX
         /// </summary>
         public static void SendToPLC()
         {
+            if (EBoxMainWindow.m_SeleteFormat < 0)
+            {
+                MessageBox.Show("未选择通讯方式", "错误");
+                return;
+            }
             if (EBoxMainWindow.m_SeleteFormat == 0 && !ComDevice.IsOpen)
             {
                 MessageBox.Show("串口未打开", "错误");
