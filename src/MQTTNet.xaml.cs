@@ -837,6 +837,7 @@ namespace EBOX
             }
             else
             {
+                m_bTCPStart = false;
                 m_threadTCPRev.Abort();
                 m_Socket.Close();
                 return 0;
@@ -895,6 +896,8 @@ namespace EBOX
                     // Every read overwrites the shared buffer from its start, up to 1024 bytes.
                     // GetTcpData is given only this read's byte count.
                     nRevBytes = m_Socket.Receive(SolidifyWin.m_rcvdata, 1024, SocketFlags.None);
+                    if (nRevBytes == 0)
+                        break;
                     SolidifyWin.GetTcpData(nRevBytes);
                 } while (m_bTCPStart);
             }
