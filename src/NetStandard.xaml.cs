@@ -527,7 +527,7 @@ namespace EBOX
                                     m_nCurDataItem.nDataOff = Convert.ToInt32(this.txtDataPos.Text.Substring(0, this.txtDataPos.Text.Length - 1));
                                 }
                             }
-                            else
+                            else if (EBoxMainWindow.isNumberic(this.txtDataPos.Text,1))
                             {
                                 m_nCurDataItem.nDataOff = Convert.ToInt32(this.txtDataPos.Text);
                             }
