@@ -1120,10 +1120,8 @@ namespace EBOX
                     {
                         if (((dataItem.nProtocol <= 6) && (dataItem.nProtocol >= 2)) || (dataItem.nProtocol == 15))
                         {
-                            // nSource is a type code compared with nDataType below. m_nCurDataItem
-                            // is still the previously shown item here, because the copy from
-                            // dataItem happens only at the end.
-                            if (m_NetItem.nMode == 2 && m_nCurDataItem.nStatus == 1)
+                            // nSource is a type code compared with nDataType below.
+                            if (m_NetItem.nMode == 2 && dataItem.nStatus == 1)
                             {
                                 nSource = 3;
                             }
@@ -1135,7 +1133,7 @@ namespace EBOX
                         else
                         if (dataItem.nProtocol==7 || dataItem.nProtocol == 8|| dataItem.nProtocol == 10 || dataItem.nProtocol == 12 )
                         {
-                            if (m_NetItem.nMode == 2 && m_nCurDataItem.nStatus == 1)
+                            if (m_NetItem.nMode == 2 && dataItem.nStatus == 1)
                             {
                                 nSource = 0;
                             }
@@ -1146,7 +1144,7 @@ namespace EBOX
                         }
                         else if (dataItem.nProtocol == 9)
                         {
-                            if (m_NetItem.nMode == 2 && m_nCurDataItem.nStatus == 1)
+                            if (m_NetItem.nMode == 2 && dataItem.nStatus == 1)
                             {
                                 nSource = 2;
                             }
@@ -1273,8 +1271,8 @@ namespace EBOX
                 MessageBox.Show(e.Message);
                 return false;
             }
-            // This runs only when no exception occurred. The checks above read m_nCurDataItem
-            // before it is overwritten here.
+            // This runs only when no exception occurred. m_nCurDataItem is overwritten here with
+            // dataItem.
             EBoxMainWindow.CopyFrameData(m_nCurDataItem, dataItem);
             return true;
         }
