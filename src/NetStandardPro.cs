@@ -96,13 +96,14 @@ namespace EBOX
                     {
                         case 0:
                             // With nCloudType 0 a bit destination is read as bits: 20 points give
-                            // nlen 3, or nDataLen 2 registers when nDataType is 2 or more.
+                            // nlen 3, or nDataLen 2 registers and nlen 4 when nDataType is 2 or more.
                             if (item.nCloudType == 0)
                             {
                                 nlen = (item.nNumber + 7) / 8;
                                 if (item.nDataType >= 2)
                                 {
                                     nDataLen = (item.nNumber + 15) / 16;
+                                    nlen = nDataLen * 2;
                                 }
                             }
                             else
@@ -982,6 +983,7 @@ namespace EBOX
             byt.CopyTo(RcvTempBuf, 4);
             // The reply sets ICF to C0 instead of 80 and swaps DA1 and SA1.
             RcvTempBuf[0] = 0xC0; RcvTempBuf[4] = (byte)item.nStation; RcvTempBuf[7] = (byte)item.nDesStation;
+            RcvTempBuf[5] = 0x00; RcvTempBuf[6] = 0x00;
 
 
             if ((item.nStatus == 1 && m_NetItem.nMode == 0) || (item.nStatus == 0 && m_NetItem.nMode == 1))
