@@ -872,9 +872,23 @@ namespace EBOX
                         nProtocol = item.nProtocol;
                         nDesPort = item.nDesPort;
                         m_FrameData.RemoveAt(i);
+                        int nBelow = 0;
+                        for (int k = 0; k < i; k++)
+                        {
+                            FrameDataItem item3 = (FrameDataItem)m_FrameData[k];
+                            if (item3.nProtocol == nProtocol && item3.nSlaveIP == lSlaveIP && item3.nDesPort == nDesPort && item3.nHandFlags > 0)
+                            {
+                                nBelow++;
+                            }
+                        }
+                        int nLeft = m_FrameData.Count;
                         // After a data frame is removed, its handshake frames are removed too, but
                         // only if no other data frame with the same key is left.
                         DelHandProtocol(nProtocol, lSlaveIP, nDesPort);
+                        if (m_FrameData.Count < nLeft)
+                        {
+                            i -= nBelow;
+                        }
                     }
                 }
                 else
