@@ -189,9 +189,9 @@ namespace EBOX
         public void JsonValueTraverse(JToken json)
         {
             string locationValue;
-            if (!json.HasValues)
+            if (!json.HasValues && json is JValue)
             {
-                locationValue = json.Value<object>().ToString();
+                locationValue = Convert.ToString(json.Value<object>());
                 // Paths already in the grid are skipped, so parsing the same JSON twice adds
                 // nothing.
                 if(bJsonItemContainsKey(json.Path) == false)
@@ -589,7 +589,9 @@ namespace EBOX
                 desSubCfg.sub_var.Clear();
                 for (int i = 0; i < srcSubCfg.sub_var.Count; i++)
                 {
-                    JsonDataItem item = srcSubCfg.sub_var[i];
+                    JsonDataItem item = new JsonDataItem();
+                    PubJsonSetWin.CopyJsonDataItem(srcSubCfg.sub_var[i], item, 0, 0);
+                    item.nkeyType = srcSubCfg.sub_var[i].nkeyType;
                     desSubCfg.sub_var.Add(item);
                 }
             }
