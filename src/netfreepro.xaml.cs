@@ -609,7 +609,7 @@ namespace EBOX
         }
         /// <summary>
         /// Maps a report row to a frame index. Starting from the report index, it steps one further
-        /// for each frame with nHandFlags above 1 met before reaching it. For example, report row 2
+        /// for each frame without a report row met before reaching it. For example, report row 2
         /// with frames 0 and 1 at nHandFlags 2 gives frame 4.
         /// </summary>
         public void SetReportCurItem()
@@ -618,7 +618,7 @@ namespace EBOX
             for (int i = 0; i < m_FrameData.Count; i++)
             {
                 FrameDataItem p = m_FrameData[i];
-                if(p.nHandFlags > 1)
+                if(!((p.nFrameFlags & 0x00ff) == 1 && p.nHandFlags <= 0))
                 {
                     m_nCurItem++;
                 }
