@@ -310,7 +310,7 @@ namespace EBOX
                     switch (item.nDesType)
                     {
                         // A single bit in mode 0 uses 05. Any other write to a bit destination
-                        // uses 0F with a count of 16 bits per item.
+                        // uses 0F, counting bit data bit by bit and other data 16 bits per item.
                         case 0:
                             if (item.nDataType == 1 && item.nNumber == 1)
                             {
@@ -324,7 +324,10 @@ namespace EBOX
                             else
                             {
                                 sStation += "0F";
-                                nDataLen = item.nNumber * 16;
+                                if (item.nDataType != 1)
+                                {
+                                    nDataLen = item.nNumber * 16;
+                                }
                             }
                             break;
                         // Bit data sent to registers is rounded up to whole registers. One
@@ -333,6 +336,10 @@ namespace EBOX
                             if (item.nDataType == 1)
                             {
                                 nDataLen = (item.nNumber + 15) / 16;
+                                if (nDataLen > 1)
+                                {
+                                    nlen = nDataLen * 2;
+                                }
                             }
                             else
                             {
