@@ -94,12 +94,16 @@ namespace EBOX
                     {
                         case 0:
                             // Bits take one byte per eight, so 20 bits give 3 data bytes. A
-                            // register function asks for (n+15)/16 registers instead of n.
+                            // register function asks for (n+15)/16 registers instead of n, and
+                            // gets two bytes per register: 20 bits give 2 registers and 4 bytes.
                             if (item.nCloudType == 0)//0开关量（8对应一字节内容，长度为(NUM+7)/8个字节；）
                             {
                                 nECCLen = (item.nNumber + 7) / 8;
                                 if (item.nDataType >= 2)
+                                {
                                     nLen = (item.nNumber + 15) / 16;
+                                    nECCLen = nLen * 2;
+                                }
                             }
                             else//1模拟量，SY（长度为NUM*2个字节）
                             {
