@@ -2149,7 +2149,7 @@ namespace EBOX
                                                         {
                                                             raddr.sSourceAdd = raddr.sSourceAdd + ((nCount + 1) * nStep + dataitem.nDataOff - 1);
                                                         }
-                                                        raddr.sSourceAdd = raddr.sSourceAdd + (dataitem.nDataOff2 + 15).ToString("X1");
+                                                        raddr.sSourceAdd = raddr.sSourceAdd + ((dataitem.nDataOff2 + 15) & 0xF).ToString("X1");
                                                     }
                                                     else
                                                     {
