@@ -567,12 +567,15 @@ namespace EBOX
                 int nLength = 0;
                 // A do-while, so the first Receive runs even though m_bTCPStart is set true only
                 // after InitTCPNet has started this thread. Receive blocks; the loop ends through
-                // Abort or a closed socket, and the empty catch takes both.
+                // Abort or a closed socket, and the empty catch takes both, or when the box closes
+                // the connection and Receive returns 0.
                 do
                 {
                     // Reads at most 1024 bytes per call into the shared static buffer; a reply
                     // split over several calls is joined in m_RcvData.
                     nLength = m_Socket.Receive(m_rcvdata, 1024, SocketFlags.None);
+                    if (nLength == 0)
+                        break;
                     //接收从外部数据
                     for (int i = 0; i < nLength; i++)
                     {
