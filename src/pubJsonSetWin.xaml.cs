@@ -264,11 +264,11 @@ namespace EBOX
             string sValue;
             JsonDataItem tmpItem;
             /** 递归结束循环条件*/
-            if (!json.HasValues)
+            if (!json.HasValues && json is JValue)
             {
                 // Booleans come out as "True"/"False"; UpdateAllJsonData matches values
                 // case-insensitively.
-                sValue = json.Value<object>().ToString();
+                sValue = Convert.ToString(json.Value<object>());
                 // A path already listed is not added twice.
                 if(!bJsonItemContainsKey(json.Path))
                 {
