@@ -94,12 +94,16 @@ namespace EBOX
                     {
                         case 0:
                             // Bits take one byte per eight, so 20 bits give 3 data bytes. A
-                            // register function asks for (n+15)/16 registers instead of n.
+                            // register function asks for (n+15)/16 registers instead of n, and
+                            // gets two bytes per register: 20 bits give 2 registers and 4 bytes.
                             if (item.nCloudType == 0)//0开关量（8对应一字节内容，长度为(NUM+7)/8个字节；）
                             {
                                 nECCLen = (item.nNumber + 7) / 8;
                                 if (item.nDataType >= 2)
+                                {
                                     nLen = (item.nNumber + 15) / 16;
+                                    nECCLen = nLen * 2;
+                                }
                             }
                             else//1模拟量，SY（长度为NUM*2个字节）
                             {
@@ -288,12 +292,17 @@ namespace EBOX
                             else
                             {
                                 sSendDataTop += "0F";
-                                nLen = item.nNumber * 16;
+                                if (item.nDataType != 1)
+                                    nLen = item.nNumber * 16;
                             }
                             break;
                         case 1:
                             if (item.nDataType == 1)
+                            {
                                 nLen = (item.nNumber + 15) / 16;
+                                if (nLen > 1)
+                                    nECCLen = nLen * 2;
+                            }
                             else
                                 nLen = item.nNumber;
                             // One register goes as 06, more as 10; 20 bits pack into 2 registers
@@ -921,9 +930,7 @@ namespace EBOX
             item.nRcvECCEnd = nRcvPos - 1;
             item.nRcvECCPos = nRcvPos;
             nStart = nSendPos;
-            // This case leaves the reply without CRC entries, as in UpdateModbusProtocol.
-            if (item.nDataType == 1 && item.nNumber == 1 && item.nDesType == 0 && m_ComItem.nMode == 0)
-                item.nRcvECCType = 0;
+            // Every write here is function 10, so its reply carries CRC entries as well.
 
             if (item.nRcvECCType > 0)
             {

@@ -96,13 +96,14 @@ namespace EBOX
                     {
                         case 0:
                             // With nCloudType 0 a bit destination is read as bits: 20 points give
-                            // nlen 3, or nDataLen 2 registers when nDataType is 2 or more.
+                            // nlen 3, or nDataLen 2 registers and nlen 4 when nDataType is 2 or more.
                             if (item.nCloudType == 0)
                             {
                                 nlen = (item.nNumber + 7) / 8;
                                 if (item.nDataType >= 2)
                                 {
                                     nDataLen = (item.nNumber + 15) / 16;
+                                    nlen = nDataLen * 2;
                                 }
                             }
                             else
@@ -309,7 +310,7 @@ namespace EBOX
                     switch (item.nDesType)
                     {
                         // A single bit in mode 0 uses 05. Any other write to a bit destination
-                        // uses 0F with a count of 16 bits per item.
+                        // uses 0F, counting bit data bit by bit and other data 16 bits per item.
                         case 0:
                             if (item.nDataType == 1 && item.nNumber == 1)
                             {
@@ -323,7 +324,10 @@ namespace EBOX
                             else
                             {
                                 sStation += "0F";
-                                nDataLen = item.nNumber * 16;
+                                if (item.nDataType != 1)
+                                {
+                                    nDataLen = item.nNumber * 16;
+                                }
                             }
                             break;
                         // Bit data sent to registers is rounded up to whole registers. One
@@ -332,6 +336,10 @@ namespace EBOX
                             if (item.nDataType == 1)
                             {
                                 nDataLen = (item.nNumber + 15) / 16;
+                                if (nDataLen > 1)
+                                {
+                                    nlen = nDataLen * 2;
+                                }
                             }
                             else
                             {
@@ -982,6 +990,7 @@ namespace EBOX
             byt.CopyTo(RcvTempBuf, 4);
             // The reply sets ICF to C0 instead of 80 and swaps DA1 and SA1.
             RcvTempBuf[0] = 0xC0; RcvTempBuf[4] = (byte)item.nStation; RcvTempBuf[7] = (byte)item.nDesStation;
+            RcvTempBuf[5] = 0x00; RcvTempBuf[6] = 0x00;
 
 
             if ((item.nStatus == 1 && m_NetItem.nMode == 0) || (item.nStatus == 0 && m_NetItem.nMode == 1))
