@@ -153,7 +153,7 @@ namespace EBOX
                         m_nSationFlag = 0;
                         break;
                     default:
-                        for (int i = 0; i < (int)(sDataType.Length); i++)
+                        for (int i = 0; i < sDataType.Length; i++)
                         {
                             lDesType.Add(new City() { Name = sDataType[i], Value = i + 1 });
                         }
@@ -349,7 +349,7 @@ namespace EBOX
                     default:
                         // Other protocols take their areas from sDataType, with Value as the
                         // 1-based position.
-                        for (int i = 0; i < (int)(sDataType.Length); i++)
+                        for (int i = 0; i < sDataType.Length; i++)
                         {
                             lDataType.Add(new City() { Name = sDataType[i], Value = i + 1 });
                         }

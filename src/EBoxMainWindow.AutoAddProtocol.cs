@@ -40,7 +40,7 @@ namespace EBOX
                 dataLis = GetDataItem(nType);
                 for (int i = 0; i < dataLis.Count; i++)
                 {
-                    FrameDataItem item = (FrameDataItem)dataLis[i];
+                    FrameDataItem item = dataLis[i];
 
                     // In all-sort mode, frames with nSortFlag 1 are left out of the rebuilt list.
                     if (m_nAllSortFlag == 1 && item.nSortFlag == 1)

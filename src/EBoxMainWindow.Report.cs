@@ -70,7 +70,7 @@ namespace EBOX
                     m_FrameDataItem = GetDataItem(m);
                     for (int jt = 0; jt < m_FrameDataItem.Count; jt++)
                     {
-                        dataitem = (FrameDataItem)m_FrameDataItem[jt];
+                        dataitem = m_FrameDataItem[jt];
                         // Handshake frames get no row and do not advance j.
                         if (dataitem.nHandFlags > 0) continue;
                         // Shift binds tighter than &, so this reads bits 8 to 15 of nFrameFlags.
@@ -2267,7 +2267,7 @@ namespace EBOX
                                     nCount = 0;
                                     for (; nCount < newreportAllConfig.reportAddr.Count; nCount++)
                                     {
-                                        ReprotAddr lraddr = (ReprotAddr)newreportAllConfig.reportAddr[nCount];
+                                        ReprotAddr lraddr = newreportAllConfig.reportAddr[nCount];
                                         lraddr.sDesAddr = "本地数据,4" + (dataitem.nDesOff + nCount).ToString("D4");
                                         lraddr.sPLCAddr = "4" + (dataitem.nDesOff + nCount).ToString("D4");
                                         // Rows of serial protocol 9 hold two 16-bit words each, so
@@ -2312,7 +2312,7 @@ namespace EBOX
                                         while (nIndex + nData >= 240)
                                         {
                                             // nLocalIndex is 1-based, hence the - 1.
-                                            dataAddOffIItem = (RmoteItem)m_RmoteData[nLocalIndex - 1];
+                                            dataAddOffIItem = m_RmoteData[nLocalIndex - 1];
                                             newreportAllConfig.sDesAddr = newreportAllConfig.sDesAddr + "其他模块" + nLocalIndex;
                                             newreportAllConfig.sDesAddr = newreportAllConfig.sDesAddr + ",DI" + (nIndex + 1) + "-DI240  ";
 
@@ -2335,7 +2335,7 @@ namespace EBOX
                                                 {
                                                     break;
                                                 }
-                                                ReprotAddr raddr = (ReprotAddr)newreportAllConfig.reportAddr[nCount + nMDONum];
+                                                ReprotAddr raddr = newreportAllConfig.reportAddr[nCount + nMDONum];
                                                 raddr.sDesAddr = "其他模块" + nLocalIndex +
                                                                          ",DI" + (nIndex + 1 + nCount * 16) + "-DI" +
                                                                          (nIndex + (nCount + 1) * 16);
@@ -2361,7 +2361,7 @@ namespace EBOX
                                         // Nothing is left when the range ended exactly on a module
                                         // boundary.
                                         if (nData == 0) break;
-                                        dataAddOffIItem = (RmoteItem)m_RmoteData[nLocalIndex - 1];
+                                        dataAddOffIItem = m_RmoteData[nLocalIndex - 1];
                                         // The end word is nStartOff + (used DI + 15) / 16 - 1. For
                                         // example, index 0 with 20 DI gives words nStartOff to
                                         // nStartOff + 1.
@@ -2379,7 +2379,7 @@ namespace EBOX
                                             {
                                                 break;
                                             }
-                                            ReprotAddr raddr = (ReprotAddr)newreportAllConfig.reportAddr[nMDONum + nItem];
+                                            ReprotAddr raddr = newreportAllConfig.reportAddr[nMDONum + nItem];
                                             raddr.sDesAddr = "其他模块" + nLocalIndex +
                                                                      ",DI" + (nIndex + 1 + nItem * 16) + "-DI" +
                                                                      Math.Min(nIndex + (nItem + 1) * 16, nIndex + nData);
@@ -2407,7 +2407,7 @@ namespace EBOX
                                         // here and AI1-AI5 in the next module.
                                         while (nIndex + nData >= 90)
                                         {
-                                            dataAddOffIItem = (RmoteItem)m_RmoteData[nLocalIndex - 1];
+                                            dataAddOffIItem = m_RmoteData[nLocalIndex - 1];
                                             // Registers run from nStartOff + index to the module's
                                             // last AI register, nStartOff + nAINum - 1.
                                             newreportAllConfig.sPLCAddr = newreportAllConfig.sPLCAddr + (dataAddOffIItem.nStartOff + nIndex).ToString("D5") + '-' +
@@ -2423,7 +2423,7 @@ namespace EBOX
                                                 {
                                                     break;
                                                 }
-                                                ReprotAddr raddr = (ReprotAddr)newreportAllConfig.reportAddr[nCount + nMDONum];
+                                                ReprotAddr raddr = newreportAllConfig.reportAddr[nCount + nMDONum];
                                                 raddr.sDesAddr = "其他模块" + nLocalIndex +
                                                                          ",AI" + (nIndex + 1 + nCount);
                                                 raddr.sPLCAddr = (dataAddOffIItem.nStartOff + nIndex + nCount).ToString("D5");
@@ -2448,7 +2448,7 @@ namespace EBOX
                                         // The register range is nStartOff + index to nStartOff +
                                         // index + count - 1. For example, index 0 with 3 AI gives
                                         // nStartOff to nStartOff + 2.
-                                        dataAddOffIItem = (RmoteItem)m_RmoteData[nLocalIndex - 1];
+                                        dataAddOffIItem = m_RmoteData[nLocalIndex - 1];
                                         newreportAllConfig.sPLCAddr = newreportAllConfig.sPLCAddr + (dataAddOffIItem.nStartOff + nIndex).ToString("D5") + '-' +
                                                                       (dataAddOffIItem.nStartOff + nData + nIndex - 1).ToString("D5") + ' ';
                                         newreportAllConfig.sDesAddr = newreportAllConfig.sDesAddr + "其他模块" + nLocalIndex;
@@ -2461,7 +2461,7 @@ namespace EBOX
                                             {
                                                 break;
                                             }
-                                            ReprotAddr raddr = (ReprotAddr)newreportAllConfig.reportAddr[nMDONum + nItem];
+                                            ReprotAddr raddr = newreportAllConfig.reportAddr[nMDONum + nItem];
                                             raddr.sDesAddr = "其他模块" + nLocalIndex +
                                                                      ",AI" + (nIndex + 1 + nItem);
                                             raddr.sPLCAddr = (dataAddOffIItem.nStartOff + nIndex + nItem).ToString("D5");
@@ -2487,7 +2487,7 @@ namespace EBOX
                                         // 32AI41-32AI45 here and 32AI1-32AI5 in the next module.
                                         while (nIndex + nData >= 45)
                                         {
-                                            dataAddOffIItem = (RmoteItem)m_RmoteData[nLocalIndex - 1];
+                                            dataAddOffIItem = m_RmoteData[nLocalIndex - 1];
                                             // Channel index i uses registers nStartOff + 2i and
                                             // nStartOff + 2i + 1. The module's area ends at
                                             // nStartOff + 2 × nAI32Num - 1.
@@ -2504,7 +2504,7 @@ namespace EBOX
                                                 {
                                                     break;
                                                 }
-                                                ReprotAddr raddr = (ReprotAddr)newreportAllConfig.reportAddr[nCount + nMDONum];
+                                                ReprotAddr raddr = newreportAllConfig.reportAddr[nCount + nMDONum];
                                                 raddr.sDesAddr = "其他模块" + nLocalIndex +
                                                                          ",32AI" + (nIndex + 1 + nCount);
                                                 // For example, nStartOff 300 with index 0 gives row
@@ -2517,7 +2517,7 @@ namespace EBOX
                                             nLocalIndex++;
                                         }
                                         if (nData == 0) break;
-                                        dataAddOffIItem = (RmoteItem)m_RmoteData[nLocalIndex - 1];
+                                        dataAddOffIItem = m_RmoteData[nLocalIndex - 1];
                                         // For example, index 0 with 3 channels gives nStartOff to
                                         // nStartOff + 5.
                                         newreportAllConfig.sPLCAddr = newreportAllConfig.sPLCAddr + (dataAddOffIItem.nStartOff + nIndex * 2).ToString("D5") + '-' +
@@ -2531,7 +2531,7 @@ namespace EBOX
                                             {
                                                 break;
                                             }
-                                            ReprotAddr raddr = (ReprotAddr)newreportAllConfig.reportAddr[nMDONum + nItem];
+                                            ReprotAddr raddr = newreportAllConfig.reportAddr[nMDONum + nItem];
                                             raddr.sDesAddr = "其他模块" + nLocalIndex +
                                                                          ",32AI" + (nIndex + 1 + nItem);
                                             raddr.sPLCAddr = (dataAddOffIItem.nStartOff + nIndex * 2 + nItem * 2).ToString("D5") + "-" + (dataAddOffIItem.nStartOff + nIndex * 2 + nItem * 2 + 1).ToString("D5");
@@ -3782,7 +3782,7 @@ namespace EBOX
                                     nCount = 0;
                                     for (; nCount < newreportAllConfig.reportAddr.Count; nCount++)
                                     {
-                                        ReprotAddr lraddr = (ReprotAddr)newreportAllConfig.reportAddr[nCount];
+                                        ReprotAddr lraddr = newreportAllConfig.reportAddr[nCount];
                                         // MDO rows follow the mode: per bit in mode 0, per word
                                         // otherwise.
                                         if (dataitem.nDataType == nIndex)

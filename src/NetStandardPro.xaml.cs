@@ -616,7 +616,7 @@ namespace EBOX
                 case 16:
                     for (i = 0; i < m_FrameData.Count; i++)
                     {
-                        FrameDataItem item = (FrameDataItem)m_FrameData[i];
+                        FrameDataItem item = m_FrameData[i];
                         if (item.nProtocol == CurItem.nProtocol && item.nSlaveIP == CurItem.nSlaveIP && item.nDesPort == CurItem.nDesPort)
                         {
                             // This writes into m_nCurDataItem, not into CurItem, so a new frame
@@ -680,7 +680,7 @@ namespace EBOX
             FrameDataItem item;
             for (i = 0; i < m_FrameData.Count; i++)
             {
-                item = (FrameDataItem)m_FrameData[i];
+                item = m_FrameData[i];
                 if (siter.nProtocol == item.nProtocol && siter.nSlaveIP == item.nSlaveIP && siter.nDesPort == item.nDesPort)
                 {
                     item.nSelectFlag = 1;
@@ -697,7 +697,7 @@ namespace EBOX
 
             for (i = 0; i < m_FrameData.Count; i++)
             {
-                siter = (FrameDataItem)m_FrameData[i];
+                siter = m_FrameData[i];
                 if (siter.nSelectFlag == 1)
                 {
                     nFNum++;
@@ -715,7 +715,7 @@ namespace EBOX
             for (int i = 0; i < m_FrameData.Count; i++)
             {
                 FrameDataItem siter;
-                siter = (FrameDataItem)m_FrameData[i];
+                siter = m_FrameData[i];
                 if (siter.nSelectFlag == 1 && siter.nHandFlags > 0)
                 {
                     nRet = 1;
@@ -741,7 +741,7 @@ namespace EBOX
 
             for (int i = 0; i < m_FrameData.Count; i++)
             {
-                siter = (FrameDataItem)m_FrameData[i];
+                siter = m_FrameData[i];
                 if (siter.nSelectFlag == 1)
                 {
                     if (siter.nHandFlags > 0)
@@ -754,7 +754,7 @@ namespace EBOX
                         nDesPort = siter.nDesPort;
                         for (int j = 0; j < m_FrameData.Count; j++)
                         {
-                            siter2 = (FrameDataItem)m_FrameData[j];
+                            siter2 = m_FrameData[j];
                             if (siter2.nProtocol == nProtocol && siter2.nSlaveIP == nSlaveIP && siter2.nDesPort == nDesPort)
                             {
                                 // The old stations are read before the frame is overwritten, so
@@ -818,7 +818,7 @@ namespace EBOX
             m_nSelectFlag = ((m_nSelectFlag == 0) ? 1 : 0);
             for (int i = 0; i < m_FrameData.Count; i++)
             {
-                FrameDataItem item = (FrameDataItem)m_FrameData[i];
+                FrameDataItem item = m_FrameData[i];
                 item.nSelectFlag = m_nSelectFlag;
             }
             if (m_nSelectFlag > 0)
@@ -844,7 +844,7 @@ namespace EBOX
             int i = 0;
             while (i < m_FrameData.Count)
             {
-                FrameDataItem item = (FrameDataItem)m_FrameData[i];
+                FrameDataItem item = m_FrameData[i];
                 if (item.nSelectFlag == 1)
                 {
                     if (item.nHandFlags > 0)
@@ -855,7 +855,7 @@ namespace EBOX
                         // at the first unvisited frame.
                         for (int k = nCount - 1; k >= 0; k--)
                         {
-                            FrameDataItem item2 = (FrameDataItem)m_FrameData[k];
+                            FrameDataItem item2 = m_FrameData[k];
                             if (item2.nProtocol == item.nProtocol && item2.nSlaveIP == item.nSlaveIP && item.nDesPort == item2.nDesPort)
                             {
                                 m_FrameData.RemoveAt(k);
@@ -875,7 +875,7 @@ namespace EBOX
                         int nBelow = 0;
                         for (int k = 0; k < i; k++)
                         {
-                            FrameDataItem item3 = (FrameDataItem)m_FrameData[k];
+                            FrameDataItem item3 = m_FrameData[k];
                             if (item3.nProtocol == nProtocol && item3.nSlaveIP == lSlaveIP && item3.nDesPort == nDesPort && item3.nHandFlags > 0)
                             {
                                 nBelow++;
@@ -922,7 +922,7 @@ namespace EBOX
             {
                 nSelectFlag = 0;
             }
-            siter = (FrameDataItem)m_FrameData[m_nCurItem];
+            siter = m_FrameData[m_nCurItem];
             // nFrameFlags packs the group size in the high byte and this frame's 1-based position
             // in the group in the low byte. For example, 0x0302 on row 5 means a group of 3
             // frames, with this row second, so the group starts at row 4.
@@ -934,7 +934,7 @@ namespace EBOX
             nStart = m_nCurItem - (nIndex - 1);
             for (i = 0; i < nNum; i++)
             {
-                siter = (FrameDataItem)m_FrameData[nStart + i];
+                siter = m_FrameData[nStart + i];
                 siter.nSelectFlag = nSelectFlag;
             }
             UpdateFrameData();
@@ -951,7 +951,7 @@ namespace EBOX
 
             for (i = 0; i < nDSize; i++)
             {
-                FrameDataItem item = (FrameDataItem)m_FrameData[i];
+                FrameDataItem item = m_FrameData[i];
                 if (item.nProtocol == nProtocol && item.nSlaveIP == SlaveIP && item.nDesPort == DesPort && item.nHandFlags == 0)
                 {
                     nCount++;
@@ -969,7 +969,7 @@ namespace EBOX
                 // shift the rows still to be checked.
                 for (i = nDSize - 1; i >= 0; i--)
                 {
-                    FrameDataItem item = (FrameDataItem)m_FrameData[i];
+                    FrameDataItem item = m_FrameData[i];
                     if (item.nProtocol == nProtocol && item.nSlaveIP == SlaveIP && item.nDesPort == DesPort && item.nHandFlags > 0)
                     {
                         m_FrameData.RemoveAt(i);
