@@ -161,7 +161,7 @@ namespace EBOX
                         {
                             m_nSationFlag = m_proInfo.proSendReadInfo.StationFlag;
                         }
-                        m_nCurDataItem.nDataFormat = (int)m_proInfo.DataFormat;
+                        m_nCurDataItem.nDataFormat = m_proInfo.DataFormat;
                         break;
                 }
 
@@ -359,7 +359,7 @@ namespace EBOX
                         {
                             m_nSationFlag = m_proInfo.proSendReadInfo.StationFlag;
                         }
-                        m_nCurDataItem.nDataFormat = (int)m_proInfo.DataFormat;
+                        m_nCurDataItem.nDataFormat = m_proInfo.DataFormat;
                         break;
                 }
                 lDesType.Add(new City() { Name = "DI", Value = 1 });

@@ -304,13 +304,13 @@ namespace EBOX
                     case "4":
                     case "6":
                     case "8":
-                        row.Background = new SolidColorBrush(Color.FromRgb((byte)204, (byte)204, (byte)204));
+                        row.Background = new SolidColorBrush(Color.FromRgb(204, 204, 204));
                         break;
                     case "1":
                     case "3":
                     case "5":
                     case "7":
-                        row.Background = new SolidColorBrush(Color.FromRgb((byte)104, (byte)255, (byte)255));
+                        row.Background = new SolidColorBrush(Color.FromRgb(104, 255, 255));
                         break;
                     default:
                         break;
@@ -534,7 +534,7 @@ namespace EBOX
             m_ComItem = EBoxMainWindow.m_AllCOMItem[m_nCurDataItem.nCOMType];
             switch (m_nCurDataItem.nProtocol)
             {
-                case (int)Constants.PRO_EBOX_TYPE:
+                case Constants.PRO_EBOX_TYPE:
                     {
                         // Writing on a master port or reading on a slave port means data starts at
                         // 1 and the source offset is 0. Any other combination starts data at 0 and
@@ -553,8 +553,8 @@ namespace EBOX
                         }
                     }
                     break;
-                case (int)Constants.PRO_MODBUS_TYPE:
-                case (int)Constants.PRO_SIMENS_TYPE:
+                case Constants.PRO_MODBUS_TYPE:
+                case Constants.PRO_SIMENS_TYPE:
                     {
                         if ((m_nCurDataItem.nStatus == 1 && m_ComItem.nMode == (int)Constants.MODE_TYPE.MODE_MASTER) ||
                             (m_nCurDataItem.nStatus == 0 && m_ComItem.nMode == (int)Constants.MODE_TYPE.MODE_SALVE))
@@ -571,7 +571,7 @@ namespace EBOX
                         m_nCurDataItem.nStation = 1;
                     }
                     break;
-                case (int)Constants.PRO_CJT_TYPE:
+                case Constants.PRO_CJT_TYPE:
                     {
                         if ((m_nCurDataItem.nStatus == 1 && m_ComItem.nMode == (int)Constants.MODE_TYPE.MODE_MASTER) ||
                             (m_nCurDataItem.nStatus == 0 && m_ComItem.nMode == (int)Constants.MODE_TYPE.MODE_SALVE))
@@ -588,9 +588,9 @@ namespace EBOX
                         m_nCurDataItem.nStation = 0;
                     }
                     break;
-                case (int)Constants.PRO_DLT_TYPE:
-                case (int)Constants.PRO_OMRON_TYPE:
-                case (int)Constants.PRO_MIT_TYPE:
+                case Constants.PRO_DLT_TYPE:
+                case Constants.PRO_OMRON_TYPE:
+                case Constants.PRO_MIT_TYPE:
                     {
                         if ((m_nCurDataItem.nStatus == 1 && m_ComItem.nMode == (int)Constants.MODE_TYPE.MODE_MASTER) ||
                             (m_nCurDataItem.nStatus == 0 && m_ComItem.nMode == (int)Constants.MODE_TYPE.MODE_SALVE))
@@ -607,7 +607,7 @@ namespace EBOX
                         m_nCurDataItem.nStation = 2;
                     }
                     break;
-                case (int)Constants.PRO_XINJE:
+                case Constants.PRO_XINJE:
                     {
                         m_nCurDataItem.nDataOff = 1;
                         m_nCurDataItem.nDesOff = 1;
@@ -624,7 +624,7 @@ namespace EBOX
                         m_nCurDataItem.nStation = 1;
                     }
                     break;
-                case (int)Constants.PRO_XINJE_232:
+                case Constants.PRO_XINJE_232:
                     {
                         m_nCurDataItem.nDataOff = 0;
                         m_nCurDataItem.nDesOff = 1;
@@ -635,7 +635,7 @@ namespace EBOX
                         m_nCurDataItem.nStation = 1;
                     }
                     break;
-                case (int)Constants.PRO_FATEK_TYPE:
+                case Constants.PRO_FATEK_TYPE:
                     {
                         if ((m_nCurDataItem.nStatus == 1 && m_ComItem.nMode == (int)Constants.MODE_TYPE.MODE_MASTER) ||
                             (m_nCurDataItem.nStatus == 0 && m_ComItem.nMode == (int)Constants.MODE_TYPE.MODE_SALVE))
@@ -652,7 +652,7 @@ namespace EBOX
                         m_nCurDataItem.nStation = 2;
                     }
                     break;
-                case (int)Constants.PRO_SIEMENSPPI_TYPE:
+                case Constants.PRO_SIEMENSPPI_TYPE:
                     {
                         if ((m_nCurDataItem.nStatus == 1 && m_ComItem.nMode == (int)Constants.MODE_TYPE.MODE_MASTER) ||
                             (m_nCurDataItem.nStatus == 0 && m_ComItem.nMode == (int)Constants.MODE_TYPE.MODE_SALVE))
@@ -669,7 +669,7 @@ namespace EBOX
                         m_nCurDataItem.nStation = 1;
                     }
                     break;
-                case (int)Constants.PRO_CODESYS:
+                case Constants.PRO_CODESYS:
                     {
                         // The direction cannot be chosen here. It follows the port mode, write on
                         // a slave and read otherwise, and the frame-type combo is locked until
@@ -689,7 +689,7 @@ namespace EBOX
                         this.comboxFrameType.IsEnabled = false;
                     }
                     break;
-                case (int)Constants.PRO_WEIHUNTER:
+                case Constants.PRO_WEIHUNTER:
                     {
                         m_nCurDataItem.nDataOff = 0;
                         m_nCurDataItem.nDesOff = 1;

@@ -181,13 +181,13 @@ namespace EBOX
                     nHandType = 0;
                     if (nMode != 1)
                     {
-                        proDataSet = (ProDataSet)proInfo.proDataInfo.proDataSet[item.nDataType];
+                        proDataSet = proInfo.proDataInfo.proDataSet[item.nDataType];
                         ProSendInfo = proInfo.proSendReadInfo;
                         ProAckInfo = proInfo.proAckReadInfo;
                     }
                     else
                     {
-                        proDataSet = (ProDataSet)proInfo.proDataInfo.proDataSet[item.nDesType];
+                        proDataSet = proInfo.proDataInfo.proDataSet[item.nDesType];
                         //插入单个位
                         if ((item.nDataType == 1 && item.nNumber == 1))
                         {
@@ -239,7 +239,7 @@ namespace EBOX
                     //读写数据发送
                     if (nMode != 1)
                     {
-                        proDataSet = (ProDataSet)proInfo.proDataInfo.proDataSet[item.nDesType];
+                        proDataSet = proInfo.proDataInfo.proDataSet[item.nDesType];
                         //插入单个位
                         if ((item.nDataType == 1 && item.nNumber == 1))
                         {
@@ -257,7 +257,7 @@ namespace EBOX
                     }
                     else
                     {
-                        proDataSet = (ProDataSet)proInfo.proDataInfo.proDataSet[item.nDataType];
+                        proDataSet = proInfo.proDataInfo.proDataSet[item.nDataType];
                         ProSendInfo = proInfo.proSendReadInfo;
                         ProAckInfo = proInfo.proAckReadInfo;
                         nHandType = 2;

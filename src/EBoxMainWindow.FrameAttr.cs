@@ -713,19 +713,19 @@ namespace EBOX
                                 // Each register spans 2 slots in format 0 and 4 in format 1.
                                 // Example: nDataOff 10, format 1 and nOff 5 give 11. With data
                                 // type 0 the number shown is 40011.
-                                m_nDataOff = data.nDataOff + (int)(nOff / (2 * (item.nDataFormat + 1)));
+                                m_nDataOff = data.nDataOff + nOff / (2 * (item.nDataFormat + 1));
 
                                 sDataStyle += m_nDataOff;
 
                                 if (data.nDataType == 0)
                                 {
-                                    m_nDataOff = 40000 + data.nDataOff + (int)(nOff / (2 * (item.nDataFormat + 1)));
+                                    m_nDataOff = 40000 + data.nDataOff + nOff / (2 * (item.nDataFormat + 1));
                                     sDataStyle = m_nDataOff.ToString();
                                 }
                             }
                             else if (data.nCloudType == 1)
                             {
-                                int m_nDataOff = 40000 + data.nDataOff + (int)(nOff / (2 * (item.nDataFormat + 1)));
+                                int m_nDataOff = 40000 + data.nDataOff + nOff / (2 * (item.nDataFormat + 1));
                                 sDataStyle = m_nDataOff.ToString();
                             }
                             else

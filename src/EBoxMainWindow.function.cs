@@ -288,7 +288,7 @@ namespace EBOX
                             else
                             {
                                 handprotocol = new HandProtocolInfo();
-                                handprotocol.nHandProtocol = (int)frameitem.nProtocol;
+                                handprotocol.nHandProtocol = frameitem.nProtocol;
                                 handprotocol.nHandFlags = frameitem.nHandFlags;
                                 handprotocol.nDesPort = frameitem.nDesPort;
                                 handprotocol.nSlaveIP = frameitem.nSlaveIP;
@@ -316,7 +316,7 @@ namespace EBOX
                                 if (nHandIndex < 0)
                                 {
                                     handprotocol = new HandProtocolInfo();
-                                    handprotocol.nHandProtocol = (int)frameitem.nProtocol;
+                                    handprotocol.nHandProtocol = frameitem.nProtocol;
                                     handprotocol.nHandFlags = 0;
                                     handprotocol.nDesPort = frameitem.nDesPort;
                                     handprotocol.nSlaveIP = frameitem.nSlaveIP;
@@ -346,7 +346,7 @@ namespace EBOX
                                         frameitem = lFreeData[i - nCount];
                                     if (frameitem.nHandFlags > 0) // 帧常规步骤计算，建链在上面已经计算
                                     {
-                                        if (handprotocol.nHandProtocol == (int)frameitem.nProtocol && handprotocol.nSlaveIP == frameitem.nSlaveIP && handprotocol.nComType == nType)
+                                        if (handprotocol.nHandProtocol == frameitem.nProtocol && handprotocol.nSlaveIP == frameitem.nSlaveIP && handprotocol.nComType == nType)
                                         { //节点ip一致说明是建链
                                             // The handshake frame's step goes into nCurStep
                                             // without advancing nIndex. The next loop meets this
@@ -366,7 +366,7 @@ namespace EBOX
                                         frameitem = lFreeData[i - nCount];
                                     if (frameitem.nStatus != (int)EFRAMESTATUS.EFS_OK || frameitem.nDataType == (int)EFRAMEDATATYPE.EFT_FREE || frameitem.nHandFlags != 0)
                                     {
-                                        if (handprotocol.nHandProtocol == (int)frameitem.nProtocol && handprotocol.nSlaveIP == frameitem.nSlaveIP && handprotocol.nComType == nType && frameitem.nHandFlags > 0) // 帧常规步骤计算，建链在上面已经计算
+                                        if (handprotocol.nHandProtocol == frameitem.nProtocol && handprotocol.nSlaveIP == frameitem.nSlaveIP && handprotocol.nComType == nType && frameitem.nHandFlags > 0) // 帧常规步骤计算，建链在上面已经计算
                                         {
                                             frameitem.nStep = nIndex;
                                             nIndex++;
@@ -387,7 +387,7 @@ namespace EBOX
                                     {
                                         // In listen mode only the handshake frames of a group are
                                         // numbered here; its ordinary frames are left as they are.
-                                        if (handprotocol.nHandProtocol == (int)frameitem.nProtocol && handprotocol.nSlaveIP == frameitem.nSlaveIP && handprotocol.nComType == nType && frameitem.nHandFlags == 0 && nMode != (int)EMODE.EM_LISTEN) // 帧常规步骤计算，建链在上面已经计算
+                                        if (handprotocol.nHandProtocol == frameitem.nProtocol && handprotocol.nSlaveIP == frameitem.nSlaveIP && handprotocol.nComType == nType && frameitem.nHandFlags == 0 && nMode != (int)EMODE.EM_LISTEN) // 帧常规步骤计算，建链在上面已经计算
                                         {
                                             frameitem.nStep = nIndex;
                                             nIndex++;
@@ -408,7 +408,7 @@ namespace EBOX
                                     {
                                         // Entries without a handshake also require the destination
                                         // port to match.
-                                        if (handprotocol.nHandProtocol == (int)frameitem.nProtocol && handprotocol.nSlaveIP == frameitem.nSlaveIP && frameitem.nDesPort == handprotocol.nDesPort && handprotocol.nComType == nType) // 帧常规步骤计算，建链在上面已经计算
+                                        if (handprotocol.nHandProtocol == frameitem.nProtocol && handprotocol.nSlaveIP == frameitem.nSlaveIP && frameitem.nDesPort == handprotocol.nDesPort && handprotocol.nComType == nType) // 帧常规步骤计算，建链在上面已经计算
                                         {
                                             frameitem.nStep = nIndex;
                                             nIndex++;

@@ -264,41 +264,41 @@ namespace EBOX
 			// starts at 47207, and AO takes 1 + 2 and starts at 47209.
 			nOff = (m_AllCfgItem.nDINum + 15) / 16;
 			nSize = nOff;
-			m_AllCfgItem.nDIStart = (int)(47200 + nID + nOff);
+			m_AllCfgItem.nDIStart = 47200 + nID + nOff;
 			nID = nID + nOff + nSize;
 			m_AddrStartOff = m_AddrStartOff + nOff + nSize;
 			nOff = (m_AllCfgItem.nAINum + 15) / 16;
 			nSize = m_AllCfgItem.nAINum;
 			m_AddrStartOff = m_AddrStartOff + nOff + nSize;
-			m_AllCfgItem.nAIStart = (int)(47200 + nID + nOff);
+			m_AllCfgItem.nAIStart = 47200 + nID + nOff;
 			nID = nID + nOff + nSize;
 			nOff = (m_AllCfgItem.nAI32Num + 15) / 16;
 			nSize = m_AllCfgItem.nAI32Num * 2;
 			m_AddrStartOff = m_AddrStartOff + nOff + nSize;
-			m_AllCfgItem.nAI32Start = (int)(47200 + nID + nOff);
+			m_AllCfgItem.nAI32Start = 47200 + nID + nOff;
 			nID = nID + nOff + nSize;
 			nOff = (m_AllCfgItem.nDONum + 15) / 16;
 			nSize = (m_AllCfgItem.nDONum + 15) / 16;
 			m_AddrStartOff = m_AddrStartOff + nOff + nSize;
-			m_AllCfgItem.nDOStart = (int)(47200 + nID + nOff);
+			m_AllCfgItem.nDOStart = 47200 + nID + nOff;
 			nID = nID + nOff + nSize;
 			nOff = (m_AllCfgItem.nAONum + 15) / 16;
 			nSize = m_AllCfgItem.nAONum;
 			m_AddrStartOff = m_AddrStartOff + nOff + nSize;
-			m_AllCfgItem.nAOStart = (int)(47200 + nID + nOff);
+			m_AllCfgItem.nAOStart = 47200 + nID + nOff;
 			nID = nID + nOff + nSize;
 			// MDO and MAO have no leading words, so they start right at nID. MDO packs 64 bits
 			// into 4 words at 47211, and MAO uses one word per point, 96 words from 47215.
 			nOff = 0;
 			nSize = (m_AllCfgItem.nMDONum + 15) / 16;
 			m_AddrStartOff = m_AddrStartOff + nOff + nSize;
-			m_AllCfgItem.nMDOStart = (int)(47200 + nID);
+			m_AllCfgItem.nMDOStart = 47200 + nID;
 			nID = nID + nSize;
 			nOff = 0;
 			nSize = m_AllCfgItem.nMAONum;
 			// m_AddrStartOff ends one past the last used word, which is 47311 with the defaults.
 			m_AddrStartOff = m_AddrStartOff + nOff + nSize;
-			m_AllCfgItem.nMAOStart = (int)(47200 + nID);
+			m_AllCfgItem.nMAOStart = 47200 + nID;
 			//------------------MQTT-----------------------
 			// m_JsonSubCfg and m_JsonCfgData are the same objects as m_mqttNet.subCfg and pubCfg,
 			// so edits through either name are shared.

@@ -1110,7 +1110,7 @@ namespace EBOX
             for (k = 0; k < sCRCByte.Length; k++)
             {
                 Value = sCRCByte[k];
-                temp = (byte)(Value);
+                temp = Value;
                 temp = InvertUint8(temp);
 
                 wCRCWord ^= (temp & 0xFF) << 8;

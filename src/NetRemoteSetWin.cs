@@ -103,7 +103,7 @@ namespace EBOX
 
                 }
 
-                nRet = (uint)(nRet + (nTemp << (24 - i * 8)));
+                nRet = nRet + (nTemp << (24 - i * 8));
             }
             return nRet;
         }

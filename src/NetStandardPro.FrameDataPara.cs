@@ -656,7 +656,7 @@ namespace EBOX
                         MessageBox.Show("IP地址填写错误！");
                         return false;
                     }
-                    nIP += (uint)(nAddr << (24 - i * 8));
+                    nIP += nAddr << (24 - i * 8);
                 }
                 m_nCurDataItem.nSlaveIP = nIP;
 

@@ -696,7 +696,7 @@ namespace EBOX
                         }
                         else
                         {
-                            intCheck = (int)(Environment.TickCount + (0xFFFFFFFF - (long)m_nStartTimes));
+                            intCheck = (int)(Environment.TickCount + (0xFFFFFFFF - m_nStartTimes));
                         }
                         // Busy-wait on the UI thread: the window does not repaint until a reply, a
                         // mismatch or the timeout ends the loop.
@@ -736,7 +736,7 @@ namespace EBOX
                     }
                     else
                     {
-                        intCheck = (int)(Environment.TickCount + (0xFFFFFFFF - (long)m_nStartTimes));
+                        intCheck = (int)(Environment.TickCount + (0xFFFFFFFF - m_nStartTimes));
                     }
                 } while ((intCheck) <= m_nTimeOut);
                 m_nSendFlag = 2;
@@ -2018,7 +2018,7 @@ namespace EBOX
                     // zero bytes, but not the 4-byte header or the serial outer CRC. The +6 covers
                     // 2 length bytes, 2 CRC bytes and 2 zero bytes. With both 56-byte blocks
                     // present the body is 174 bytes, so the prefix goes out as B4 00 (180).
-                    nDataLength = DataBuff.Length / (int)2 + 6;
+                    nDataLength = DataBuff.Length / 2 + 6;
                     DataBuff = (((nDataLength) & 0xFF)).ToString("X2") + ((nDataLength >> 8) & 0xFF).ToString("X2") + DataBuff;
 
                     // The inner CRC covers the length prefix and body and is sent on both links.
@@ -2287,7 +2287,7 @@ namespace EBOX
 
                     // Same length rule as the serial frame. With both blocks present the body is
                     // 182 bytes and the prefix is BC 00 (188).
-                    nDataLength = DataBuff.Length / (int)2 + 6;
+                    nDataLength = DataBuff.Length / 2 + 6;
                     DataBuff = (((nDataLength) & 0xFF)).ToString("X2") + ((nDataLength >> 8) & 0xFF).ToString("X2") + DataBuff;
 
                     uCRC16 = GetCRC16_Modbus(DataBuff);
