@@ -878,15 +878,15 @@ namespace EBOX
                     dataItemList = GetDataItem(j);
                     switch (j)
                     {
-                        case 1:
-                        case 2:
+                        case (int)MainTabIndex.COM:
+                        case (int)MainTabIndex.FCOM:
                             nMode = m_CurCOMItem.nMode;
                             break;
-                        case 3:
-                        case 4:
+                        case (int)MainTabIndex.NET:
+                        case (int)MainTabIndex.FNET:
                             nMode = m_CurNetItem.nMode;
                             break;
-                        case 5:
+                        case (int)MainTabIndex.LOCA:
                             nMode = 0;
                             break;
                     }
@@ -916,20 +916,23 @@ namespace EBOX
                                 if ((iter.nStatus == 0 && nMode == 0) || (iter.nStatus == 1 && nMode == 1) || (nMode == 2) || (iter.nHandFlags > 0))
                                 {
 
+                                    // A frame that passes all three passes is counted on the first only.
                                     if (i == 0 || (iter.nStatus == 0 && nMode == 0) || (iter.nStatus == 1 && nMode == 1) || nMode == 2)
-                                    switch (j)
                                     {
-                                        case 1:
-                                        case 2:
-                                            m_configItem.nRCOMNum += 1;
-                                            break;
-                                        case 3:
-                                        case 4:
-                                            m_configItem.nRNetNum += 1;
-                                            break;
-                                        case 5:
-                                            m_configItem.nRLocalNum += 1;
-                                            break;
+                                        switch (j)
+                                        {
+                                            case (int)MainTabIndex.COM:
+                                            case (int)MainTabIndex.FCOM:
+                                                m_configItem.nRCOMNum += 1;
+                                                break;
+                                            case (int)MainTabIndex.NET:
+                                            case (int)MainTabIndex.FNET:
+                                                m_configItem.nRNetNum += 1;
+                                                break;
+                                            case (int)MainTabIndex.LOCA:
+                                                m_configItem.nRLocalNum += 1;
+                                                break;
+                                        }
                                     }
                                     // Not-copied, polled and cloud-type-1 frames are counted as
                                     // read frames but get no place in the table and keep their old
