@@ -673,9 +673,7 @@ namespace EBOX
                         {
                             txtSourcePos.Text = dataItem.nDesOff.ToString();
                         }
-                        if(dataItem.nDesOff2> 0 && dataItem.nProtocol != 5 && dataItem.nProtocol != 2 && dataItem.nProtocol != 10 && dataItem.nProtocol != 11)
-                            txtSourcePos.Text += ("." + dataItem.nDesOff2.ToString());
-                        else if (dataItem.nProtocol == 2 || dataItem.nProtocol == 10 || dataItem.nProtocol == 11)
+                        if (dataItem.nProtocol == 2 || dataItem.nProtocol == 10 || dataItem.nProtocol == 11)
                         {
                             // For protocols 2, 10 and 11 the text is rebuilt. Source type 3 gets
                             // the DB number and a dot first, and types 0 and 1 always show the
@@ -688,6 +686,8 @@ namespace EBOX
                             if (dataItem.nDesOff2 > 0 || dataItem.nDesType <= 1)
                                 txtSourcePos.Text += ("." + dataItem.nDesOff2.ToString());
                         }
+                        else if(dataItem.nDesOff2> 0 && dataItem.nProtocol != 5)
+                            txtSourcePos.Text += ("." + dataItem.nDesOff2.ToString());
                         txtDataPos.Text = dataItem.nDataOff.ToString();
                         txtSourcePos.IsEnabled = true;
                     }
