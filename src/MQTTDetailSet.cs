@@ -237,24 +237,27 @@ namespace EBOX
 		{
 			try
 			{
-				// Values are stored as they parse, so a later failure leaves earlier fields
-				// already changed.
+				// All three addresses parse before any field is stored, so a failure leaves the
+				// shared item as it was.
+				uint nIPAddr = this.GetNetValue(this.txtIPAddr.Text, 1);
+				if (nIPAddr == 0)
+				{
+					return false;
+				}
+				uint nMask = this.GetNetValue(this.txtMask.Text, 2);
+				if (nMask == 0)
+				{
+					return false;
+				}
+				uint nGateway = this.GetNetValue(this.txtGateway.Text, 3);
+				if (nGateway == 0)
+				{
+					return false;
+				}
 				this.m_CurNetItem.nMode = this.comboxMod.SelectedIndex;
-				this.m_CurNetItem.nIPAddr = this.GetNetValue(this.txtIPAddr.Text, 1);
-				if (this.m_CurNetItem.nIPAddr == 0)
-				{
-					return false;
-				}
-				this.m_CurNetItem.nMask = this.GetNetValue(this.txtMask.Text, 2);
-				if (this.m_CurNetItem.nMask == 0)
-				{
-					return false;
-				}
-				this.m_CurNetItem.nGateway = this.GetNetValue(this.txtGateway.Text, 3);
-				if (this.m_CurNetItem.nGateway == 0)
-				{
-					return false;
-				}
+				this.m_CurNetItem.nIPAddr = nIPAddr;
+				this.m_CurNetItem.nMask = nMask;
+				this.m_CurNetItem.nGateway = nGateway;
 				// Frame buffers are cleared only on a real mode change. Updating m_nOldMode keeps
 				// them on a repeat save with the same mode.
 				if (this.m_nOldMode != this.m_CurNetItem.nMode)
