@@ -816,8 +816,8 @@ namespace EBOX
                 if (ProAckInfo.EndOff == nAckOff && ProAckInfo.EndFlag == 1)
                 {
 
-                    item.sDataEnd = "";
-                    item.nDataEndLen = endBodyData.Length;
+                    item.sRcvDataEnd = "";
+                    item.nRcvDataEndLen = endBodyData.Length;
                     for (int i = 0; i < endBodyData.Length; i++)
                     {
                         info1 = new DataInfo();
@@ -827,7 +827,7 @@ namespace EBOX
                         info1.nFrameType = 0;
                         info1.nFunc = 1;
                         sValue = endBodyData[i].ToString("X2");
-                        item.sDataEnd += sValue + " ";
+                        item.sRcvDataEnd += sValue + " ";
                         info1.sDataValue = sValue;
 
                         m_RcvAttrList.Add(info1);
@@ -839,8 +839,8 @@ namespace EBOX
                 if (ProAckInfo.RetainOff == nAckOff && ProAckInfo.RetainFlag == 1)
                 {
 
-                    item.sDataEnd = "";
-                    item.nDataEndLen = retBodyData.Length;
+                    item.sRcvDataEnd = "";
+                    item.nRcvDataEndLen = retBodyData.Length;
                     for (int i = 0; i < retBodyData.Length; i++)
                     {
                         info1 = new DataInfo();
@@ -850,7 +850,7 @@ namespace EBOX
                         info1.nFrameType = 0;
                         info1.nFunc = 1;
                         sValue = retBodyData[i].ToString("X2");
-                        item.sDataEnd += sValue + " ";
+                        item.sRcvDataEnd += sValue + " ";
                         info1.sDataValue = sValue;
 
                         m_RcvAttrList.Add(info1);
