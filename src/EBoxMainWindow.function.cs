@@ -674,6 +674,9 @@ namespace EBOX
             ObservableCollection<FrameDataItem> newFreeDataStep = new ObservableCollection<FrameDataItem>();
             lMainData = GetDataItem(nType);
             lFreeData = GetDataItem(nType + 1);
+            // The resets test the same mode as the sort below: the frame's port on COM1, else the
+            // network item.
+            nMode = m_CurNetItem.nMode;
             for (int i = 0; i < lMainData.Count; i++)
             {
                 frameitem = lMainData[i];
@@ -683,6 +686,7 @@ namespace EBOX
                     COMItem curcomitem = m_AllCOMItem[frameitem.nCOMType];
                     if (curcomitem.nMode == 0) //串口跳过接收区，后面会添加接收区
                         continue;
+                    nMode = curcomitem.nMode;
                 }
                 if (IsInHandProtocols(frameitem, nType) < 0 ||
                                 ((frameitem.nStatus != (int)EFRAMESTATUS.EFS_NO &&
@@ -708,6 +712,7 @@ namespace EBOX
                     COMItem curcomitem = m_AllCOMItem[frameitem.nCOMType];
                     if (curcomitem.nMode == 0) //串口跳过接收区，后面会添加接收区
                         continue;
+                    nMode = curcomitem.nMode;
                 }
                 if (IsInHandProtocols(frameitem, nType) < 0 ||
                                 ((frameitem.nStatus != (int)EFRAMESTATUS.EFS_NO &&
@@ -747,11 +752,11 @@ namespace EBOX
                     nListenMode = m_CurNetItem.nListenMode;
                 }
                 // Each round picks the unnumbered frame with the smallest key and numbers it with
-                // its linked frames, so Count rounds number them all. A round that finds none does
-                // nothing.
+                // its linked frames. Rounds run for each eligible non-handshake frame, which is
+                // enough to number them all. A round that finds none does nothing.
                 for (int m = 0; m < newFreeDataStep.Count; m++)
                 {
-                    frameitem = newFreeDataStep[nMinIndex];
+                    frameitem = newFreeDataStep[m];
                     if (frameitem.nHandFlags > 0)
                         continue; // 握手类协议跳过 ，已经计算完 nStep 
                     if (IsInHandProtocols(frameitem, nType) < 0 ||
