@@ -2006,11 +2006,11 @@ namespace EBOX
                 {
                     sValue = "";
                     sFrameData = "";
-                    // These header bytes are the same as those of SendCOMData's frames.
+                    // Data function 0x02 for section 3, local data, which SendRequest(3) opened.
                     sFrameData += m_sMsgTop[EBoxMainWindow.m_SeleteFormat];
                     sFrameData += "66";
                     sFrameData += "02";
-                    sFrameData += "01";
+                    sFrameData += "03";
 
                     // Send entries carry nDataType + 1 and nDesType + 1; receive entries carry
                     // nDataType + 3 and nDesType + 4. Both end with nNumber and the two flag
