@@ -203,10 +203,10 @@ namespace EBOX
             ProgressBarWin  progressBarWin = new ProgressBarWin(2);
             try
             {
-                // Each send opens the link afresh. Every success and failure path below calls
-                // CloseCOMStatus, so the next click finds the link closed, which InitCOM and
-                // InitTCPNet need because they toggle it.
-                if (ReStartCommunication() == 0) return;
+                // Each send opens the link unless 启动 has opened it already, as InitCOM and
+                // InitTCPNet toggle it. Every success and failure path below calls
+                // CloseCOMStatus, so the next click finds the link closed.
+                if (((m_SelectFormat == 0 && !ComDevice.IsOpen) || (m_SelectFormat == 1 && !m_bTCPStart)) && ReStartCommunication() == 0) return;
                 if ((m_SelectFormat == 0) && (!ComDevice.IsOpen))
                 {
                     System.Windows.MessageBox.Show("串口未打开", "错误");
@@ -395,6 +395,9 @@ namespace EBOX
             // handler too. Reading tabCSolidify.SelectedIndex instead of the event arguments keeps
             // them from changing the link. The index is -1 while no tab is selected.
             if (tabCSolidify.SelectedIndex < 0) return;
+            // CloseCOMStatus closes only the selected tab's link, so the one left behind is
+            // closed here.
+            if (tabCSolidify.SelectedIndex != m_SelectFormat) CloseCOMStatus();
             m_SelectFormat = tabCSolidify.SelectedIndex;
         }
         //初始化串口
@@ -1200,7 +1203,9 @@ namespace EBOX
             m_AckData = SendBuff;
             if (nSeleteFormat == 0)
             {
-                DataBuff += "FFFF";
+                uCRC16 = GetCRC16_Modbus(SendBuff + DataBuff);
+                DataBuff += ((uCRC16) & 0xFF).ToString("X2");
+                DataBuff += ((uCRC16 >> 8) & 0xFF).ToString("X2");
                 uCRC16 = GetCRC16_Modbus(SendBuff);
                 m_AckData += (uCRC16 & 0xFF).ToString("X2");
                 m_AckData += ((uCRC16 >> 8) & 0xFF).ToString("X2");
@@ -1240,7 +1245,9 @@ namespace EBOX
             m_AckData = SendBuff;
             if (nSeleteFormat == 0)
             {
-                DataBuff += "FFFF";
+                uCRC16 = GetCRC16_Modbus(SendBuff + DataBuff);
+                DataBuff += ((uCRC16) & 0xFF).ToString("X2");
+                DataBuff += ((uCRC16 >> 8) & 0xFF).ToString("X2");
                 uCRC16 = GetCRC16_Modbus(SendBuff);
                 m_AckData += (uCRC16 & 0xFF).ToString("X2");
                 m_AckData += ((uCRC16 >> 8) & 0xFF).ToString("X2");
