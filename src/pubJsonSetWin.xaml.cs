@@ -359,7 +359,9 @@ namespace EBOX
                     tmpItem = m_jsonData[nOff];
                     if (tmpItem.nDataSet != 1)
                     {
-                        nAddr = tmpItem.nAddr + tmpItem.nLength;
+                        // The same step by type as a full renumber below.
+                        nAddr = tmpItem.nAddr + (tmpItem.nType == 1 ? 1 : (tmpItem.nType == 2 || tmpItem.nType == 3) ? 2
+                            : tmpItem.nType == 6 ? 4 : tmpItem.nType == 4 ? tmpItem.nLength + 1 : tmpItem.nType == 5 ? 6 : 0);
                         break;
                     }
                     else
@@ -776,7 +778,7 @@ namespace EBOX
             // a prefix.
             sAddOff = Microsoft.VisualBasic.Interaction.InputBox("在JSON帧前添加附加的头字符", "JSON帧头字符输入", "J");
             // The prefix plus the template must fit in 800 characters.
-            if (m_JsonCfg.jsonData.Length + sAddOff.Length > MQTT_PAYLOAD_MAX)
+            if (m_JsonCfg.jsonModData.Length + sAddOff.Length > MQTT_PAYLOAD_MAX)
             {
                 MessageBox.Show("Json数据帧配置长度：" + MQTT_PAYLOAD_MAX.ToString());
                 return;
@@ -827,7 +829,7 @@ namespace EBOX
                 MessageBox.Show("Json数据帧配置key最大个数：" + JSON_KEY_MAX.ToString());
                 return;
             }
-            if (m_JsonCfg.jsonData.Length > MQTT_PAYLOAD_MAX)
+            if (m_JsonCfg.jsonModData.Length > MQTT_PAYLOAD_MAX)
             {
                 MessageBox.Show("Json数据帧配置长度：" + MQTT_PAYLOAD_MAX.ToString());
                 return;
@@ -836,7 +838,7 @@ namespace EBOX
             JSON_COMFIG jsonCfg = new JSON_COMFIG();
             jsonCfg.json_var = new ObservableCollection<JsonDataItem>();
 
-            jsonCfg.jsonData = "J" + m_JsonCfg.jsonData;                //可发送的数据格式，不可解析
+            jsonCfg.jsonData = "J" + m_JsonCfg.jsonModData;                //可发送的数据格式，不可解析
             jsonCfg.jsonDataSrc = m_JsonCfg.jsonDataSrc;    //原始模板格式，可解析
             jsonCfg.jsonModData = m_JsonCfg.jsonModData;    //修改后的数据格式，可解析
 
